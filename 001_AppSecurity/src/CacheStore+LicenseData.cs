@@ -1,0 +1,296 @@
+using System.IO;
+using System.Collections;
+using System;
+using System.Security.Cryptography;
+using System.Runtime.CompilerServices;
+
+namespace App.Security
+{
+    internal sealed partial class CacheStore
+    {
+        internal sealed partial class LicenseData
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public EncryptionState BuildNode()
+            {
+                // The record is rebuilt from current field values on every call, so two calls can
+                // give different bytes even when nothing else has changed.
+                EncryptionState result = new EncryptionState();
+                CacheEntry writer = new CacheEntry((string)LookupString(12018));
+
+                String keyText = "";
+                // ExportKeyHolder is called again on every pass, for both the length and the byte.
+                // Each byte is formatted with the same format string and joined with no separator,
+                // so the text can only be split back into bytes if that format gives a fixed width
+                // per byte.
+                for (Int32 i = 0; i < ((Array)ExportKeyHolder(KeyStore)).Length; i++)
+                {
+                    keyText += ((byte[])ExportKeyHolder(KeyStore))[i].ToString(ResourceLookup.ResourceTable.PccHb0Wiv(1632));
+                }
+                ConfigureParameters(writer, LookupString(8842), keyText, "");
+
+                ConfigureParameters(writer, LookupString(10016), SAYZA6bSnS.ToString(), "");
+
+                // Year, month and day are formatted separately and joined in that order. Readers
+                // must split the text in the same order and at the same widths.
+                ConfigureParameters(writer, LookupString(10058), ConcatThreeStrings(
+                    ExpiryDate.Year.ToString((string)LookupString(1640)),
+                    ExpiryDate.Month.ToString((string)LookupString(1648)),
+                    ExpiryDate.Day.ToString((string)LookupString(1648))), "");
+
+                writer.fX2RH8G7MN((string)LookupString(11070), IsCollapsed.ToString(), "");
+
+                ConfigureParameters(writer, ResourceLookup.ResourceTable.PccHb0Wiv(9860), IsEnabled.ToString(), "");
+
+                ConfigureParameters(writer, LookupString(9898), IsPerpetual.ToString(), "");
+
+                ConfigureParameters(writer, LookupString(9936), IsPaused.ToString(), "");
+
+                ConfigureParameters(writer, LookupString(9978), IsStarted.ToString(), "");
+
+                ConfigureParameters(writer, LookupString(11120), IsMultiUser.ToString(), "");
+
+                ConfigureParameters(writer, LookupString(11174), Kind.ToString(), "");
+
+                ConfigureParameters(writer, LookupString(11224), Version.ToString(), "");
+
+                ConfigureParameters(writer, LookupString(10856), IsOffline.ToString(), "");
+
+                // ExtraData is replaced with a fresh value before it is written. Every build
+                // therefore stores a new value, and this step has to run before the line that
+                // serializes it.
+                ExtraData = new ChecksumBuilder().tmapPgbym2();
+
+                ConfigureParameters(writer, LookupString(12054), ToBase64Text(this.ExtraData), "");
+
+                ConfigureParameters(writer, LookupString(10918), HasExtraData.ToString(), "");
+
+                ConfigureParameters(writer, LookupString(10990), IsGrouped.ToString(), "");
+
+                ConfigureParameters(writer, LookupString(10546), Columns.ToString(), "");
+                writer.fX2RH8G7MN((string)LookupString(10594), GraceDays.ToString(), "");
+
+                // The blob is serialized into memory and converted to bytes before the writer and
+                // stream are closed. The bytes are then stored as formatted text in the same way
+                // as the key.
+                MemoryStream blobStream = new MemoryStream();
+                StreamWriter blobWriter = new StreamWriter(blobStream);
+                WriteProtectedStream(Blob, blobWriter);
+                byte[] blobBytes = (byte[])ToByteArray(blobStream);
+
+                String blobText = "";
+                for (Int32 i = 0; i < blobBytes.Length; i++)
+                {
+                    blobText = (String)ConcatStrings(blobText, blobBytes[i].ToString(ResourceLookup.ResourceTable.PccHb0Wiv(1632)));
+                }
+
+                CloseWriter(blobWriter);
+                CloseStream(blobStream);
+
+                ConfigureParameters(writer, LookupString(12102), blobText, "");
+
+                ConfigureParameters(writer, LookupString(11974), OwnerName, "");
+
+                // Dump DataBlocks
+                String dataBlocks = "";
+                // Each entry is written as key, separator, value, separator. The key and the value
+                // go through the same replacements so that the separator cannot appear inside
+                // them. If the table is empty, an empty string is still stored under this name.
+                IDictionaryEnumerator entries = (IDictionaryEnumerator)GetTableEnumerator(Lookup);
+                while (MoveNextEntry(entries))
+                {
+                    String[] parameters = new String[5];
+                    parameters[0] = dataBlocks;
+                    parameters[1] = ((String)ReplaceText(GetEntryKey(entries).ToString(), LookupString(9006), ResourceLookup.ResourceTable.PccHb0Wiv(9012))).Replace((string)LookupString(2460), (string)LookupString(9028));
+                    parameters[2] = (string)LookupString(2460);
+                    parameters[3] = (String)ReplaceText(ReplaceText(entries.Value.ToString(), LookupString(9006), LookupString(9012)), LookupString(2460), LookupString(9028));
+                    parameters[4] = ResourceLookup.ResourceTable.PccHb0Wiv(2460);
+                    dataBlocks = (String)ConcatArray(parameters);
+                }
+                // This replacement runs once over the whole joined text, after every entry has
+                // been added.
+                dataBlocks = (String)ReplaceText(dataBlocks, ResourceLookup.ResourceTable.PccHb0Wiv(9044), LookupString(9050));
+
+                ConfigureParameters(writer, LookupString(9056), dataBlocks, "");
+
+                ((EntryCollection)GetProtectedValue(result)).AddEntry(writer);
+
+                return result;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public byte[] ToCompressedBytes()
+            {
+                // The three exports differ only in the two BuildReport flags and in how the state
+                // is written and encrypted.
+                EncryptionState e = BuildReport(false, false);
+                MemoryStream o = new MemoryStream();
+                StreamWriter writer = new StreamWriter(o);
+                e.PuL9bvxtMX(writer);
+
+                return (byte[])EncryptWith(new CacheStore(), o, true);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public byte[] ExportBytes()
+            {
+                EncryptionState e = BuildReport(true, false);
+                MemoryStream o = new MemoryStream();
+                StreamWriter writer = new StreamWriter(o);
+                e.PuL9bvxtMX(writer);
+
+                return new CacheStore().EncryptStream(o, true);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public byte[] ExportDetailedBytes()
+            {
+                MemoryStream o;
+                StreamWriter writer;
+                EncryptionState e = BuildReport(false, true);
+
+                o = new MemoryStream();
+                writer = new StreamWriter(o);
+                WriteProtectedStream(e, writer);
+
+                return (byte[])EncryptWith(new CacheStore(), o, true);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public byte[] BuildAndExport()
+            {
+                EncryptionState e = BuildNode();
+
+                MemoryStream o = new MemoryStream();
+                StreamWriter writer = new StreamWriter(o);
+                WriteProtectedStream(e, writer);
+
+                return (byte[])EncryptWith(new CacheStore(), o, true);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public static byte[] ExportNode(EncryptionState e)
+            {
+                MemoryStream o = new MemoryStream();
+                StreamWriter writer = new StreamWriter(o);
+                WriteProtectedStream(e, writer);
+
+                return new CacheStore().EncryptStream(o, true);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void SaveToFile(string e)
+            {
+                // The inner record is encrypted first. It is then wrapped together with the
+                // checksum and encrypted again, so the file holds two layers.
+                byte[] fp = BuildAndExport();
+
+                fp = WrapPayload(fp);
+
+                // FileMode.Create truncates any existing file. The stream is not closed if the
+                // write throws.
+                FileStream fw = new FileStream(e, FileMode.Create, FileAccess.ReadWrite);
+                WriteBytes(fw, fp, 0, fp.Length);
+                CloseStream(fw);
+            }
+
+            /// <summary>
+            /// The payload goes in as Base64 next to the Base64 checksum. The outer encryption
+            /// passes false, while the inner one passes true.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public byte[] WrapPayload(byte[] e)
+            {
+                EncryptionState fingerprint = new EncryptionState();
+                CacheEntry writer = new CacheEntry((string)LookupString(12142));
+                writer.fX2RH8G7MN(ResourceLookup.ResourceTable.PccHb0Wiv(12190), System.Convert.ToBase64String(e), "");
+                writer.fX2RH8G7MN((string)LookupString(12220), (string)ToBase64Text(this.Checksum), "");
+                ApplyVisitor(fingerprint.FZVBOdAhQa(), writer);
+
+                MemoryStream sw = new MemoryStream();
+                StreamWriter m = new StreamWriter(sw);
+                WriteProtectedStream(fingerprint, m);
+
+                return new CacheStore().EncryptStream(sw, false);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void SaveCompressedToFile(string e)
+            {
+                // Unlike SaveToFile, this writes the report bytes directly, without the checksum
+                // wrapper.
+                byte[] fp = ToCompressedBytes();
+
+                FileStream fw = new FileStream(e, FileMode.Create, FileAccess.ReadWrite);
+                WriteBytes(fw, fp, 0, fp.Length);
+                CloseStream(fw);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public String GetRelativePath(String e, String o)
+            {
+                String result;
+                try
+                {
+                    // Both paths are normalized and given the same suffix before the
+                    // case-normalized containment test. Marker text is stripped from o only for
+                    // this test.
+                    if (String.Concat((String)NormalizeCase(PreparePath(((String)ReplaceText(o, LookupString(12258), "")).Replace((string)LookupString(12264), ""))), (String)LookupString(12270)).IndexOf((String)NormalizeCase(ConcatStrings(PreparePath(e), ResourceLookup.ResourceTable.PccHb0Wiv(12270)))) >= 0)
+                    {
+                        // The cut uses the length of the prepared base path and drops any leading
+                        // backslashes. For example, a base of "C:\p" and a path of "C:\p\a.txt"
+                        // give "a.txt".
+                        result = (String)TrimStartChars(SubstringFrom(o, ((String)PreparePath(e)).Length), new Char[]
+                        {
+                            '\\'
+                        });
+                    }
+                    else
+                    {
+                        result = o;
+                    }
+                }
+                catch
+                {
+                    result = o;
+                }
+                return result;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public string ResolveFilePath(string e, string o)
+            {
+                string result;
+                try
+                {
+                    // Values starting with '<' are returned untouched and are never joined to the
+                    // base path.
+                    if (o != null && GetLength(o) > 0 && CharAt(o, 0) == '<')
+                    {
+                        result = o;
+                    }
+                    else
+                    {
+                        // Marker text is removed only to test whether the path is rooted. The
+                        // value returned is the original o.
+                        if (System.IO.Path.IsPathRooted((string)ReplaceText(ReplaceText(o, LookupString(12258), ""), ResourceLookup.ResourceTable.PccHb0Wiv(12264), "")))
+                        {
+                            result = o;
+                        }
+                        else
+                        {
+                            // A relative path is joined to the prepared base path with one
+                            // backslash. For example, "C:\p" and "a.txt" give "C:\p\a.txt".
+                            result = (string)ConcatObjects(PreparePath(e), '\\', o);
+                        }
+                    }
+                }
+                catch
+                {
+                    result = o;
+                }
+                return result;
+            }
+        }
+    }
+}
