@@ -1,6 +1,6 @@
 using System.Dynamic;
 using System.Collections.Generic;
-using Global.ConnectionManager;
+using System;
 
 namespace CyneRex.JXParser
 {
