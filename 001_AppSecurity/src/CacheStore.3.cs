@@ -16,7 +16,7 @@ namespace App.Security
       protected internal CacheItem(string name, string value, ItemKind kind, string description)
       {
         this.name = name;
-        g2a9TwwASc = value;
+        this.value = value;
         valueKind = kind;
         this.description = description;
       }
@@ -34,7 +34,7 @@ namespace App.Security
       [System.Runtime.CompilerServices.SpecialName]
       public void SetValue(string text)
       {
-        g2a9TwwASc = text;
+        value = text;
       }
 
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

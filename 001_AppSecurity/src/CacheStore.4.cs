@@ -57,6 +57,16 @@ namespace App.Security
 
             private ArrayList entries;
 
+            /// <summary>
+            /// Starts before the first item; the list is walked as it is, not copied.
+            /// </summary>
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public ArrayListEnumerator(ArrayList list)
+            {
+                entries = list;
+                currentIndex = -1;
+            }
+
             object IEnumerator.Current
             {
                 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

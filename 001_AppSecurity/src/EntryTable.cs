@@ -15,6 +15,13 @@ namespace App.Security
             private Hashtable lookup;
             private ArrayList entries;
 
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public EntryTable()
+            {
+                lookup = new Hashtable();
+                entries = new ArrayList();
+            }
+
             /// <summary>
             /// Count is taken from the ordered list, so index checks agree with positional access.
             /// </summary>
