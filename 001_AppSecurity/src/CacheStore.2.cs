@@ -85,7 +85,7 @@ namespace App.Security
 				{
 					// Three parts joined in this order. Changing the order or the middle part
 					// changes the key this produces.
-					CacheStore.lL8wnTDDE8 = (string)CacheStore.ConcatThree(CacheStore.GetOtvValue(), CacheStore.BoxInt(990), CacheStore.ReadMacAddress());
+					CacheStore.CachedValue10 = (string)CacheStore.ConcatThree(CacheStore.ReadProcessorId2(), CacheStore.BoxInt(990), CacheStore.ReadMacAddress());
 				}
 				catch
 				{
@@ -93,12 +93,12 @@ namespace App.Security
 				// Set even after a failure, so the previous value is returned from then on.
 				CacheStore.CachedLoaded10 = true;
 			}
-			bool flag2 = CacheStore.lL8wnTDDE8 == string.Empty;
+			bool flag2 = CacheStore.CachedValue10 == string.Empty;
 			if (flag2)
 			{
-				CacheStore.lL8wnTDDE8 = "";
+				CacheStore.CachedValue10 = "";
 			}
-			return CacheStore.lL8wnTDDE8;
+			return CacheStore.CachedValue10;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -112,24 +112,24 @@ namespace App.Security
 					// Five parts in fixed order, with the text for index 990 between each pair.
 					// Reordering gives a different key for the same machine.
 					string[] array = new string[5];
-					array[0] = (string)CacheStore.GetOtvValue();
+					array[0] = (string)CacheStore.ReadProcessorId2();
 					array[1] = ResourceLookup.ResourceTable.PccHb0Wiv(990);
 					array[2] = CacheStore.ReadMacAddress();
 					array[3] = (string)CacheStore.BoxInt(990);
-					array[4] = (string)CacheStore.GetPhnValue();
-					CacheStore.QIVwioNTt0 = (string)CacheStore.ConcatArray(array);
+					array[4] = (string)CacheStore.ReadDiskSerial2();
+					CacheStore.CachedValue11 = (string)CacheStore.ConcatArray(array);
 				}
 				catch
 				{
 				}
 				CacheStore.CachedLoaded11 = true;
 			}
-			bool flag2 = CacheStore.QIVwioNTt0 == string.Empty;
+			bool flag2 = CacheStore.CachedValue11 == string.Empty;
 			if (flag2)
 			{
-				CacheStore.QIVwioNTt0 = "";
+				CacheStore.CachedValue11 = "";
 			}
-			return CacheStore.QIVwioNTt0;
+			return CacheStore.CachedValue11;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -274,9 +274,9 @@ namespace App.Security
 			bool flag = !CacheStore.CachedLoaded14;
 			if (flag)
 			{
-				// An exception from GetOskValue is not caught here and leaves the flag unset, so
+				// An exception from QueryUuid is not caught here and leaves the flag unset, so
 				// the next call tries again.
-				CacheStore.CachedValue14 = (string)CacheStore.GetOskValue();
+				CacheStore.CachedValue14 = (string)CacheStore.QueryUuid();
 				CacheStore.CachedLoaded14 = true;
 			}
 			return CacheStore.CachedValue14;

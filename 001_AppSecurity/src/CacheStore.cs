@@ -109,7 +109,7 @@ namespace App.Security
 				ReadStream(input, fileBytes, 0, fileBytes.Length );
 				CloseStream (input);
 			}
-			return EncryptBytes(fileBytes, key);
+			return EncryptBytes(fileBytes, Array.ConvertAll(encryptIv.ToCharArray(), CharToByte), key);
 		}
 
 		public byte[] EncryptStream(MemoryStream source, bool useDecryptKeys)
