@@ -11,6 +11,55 @@ namespace App.Security {
     internal sealed partial class CacheStore {
         internal sealed partial class EncryptionState {
             /// <summary>
+            /// The sections in file order, and the comment and blank lines (null) that come
+            /// before the first section.
+            /// </summary>
+            private CacheStore.EntryCollection sections = new CacheStore.EntryCollection();
+            private ArrayList pendingValues = new ArrayList();
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public EncryptionState() {
+            }
+
+            /// <summary>
+            /// Reads the settings text from the stream and closes it.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public EncryptionState(Stream stream) {
+                ProcessLine(ReadLine(new StreamReader(stream), CacheStore.LineMode.Standard));
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public CacheStore.EntryCollection FZVBOdAhQa() {
+                return sections;
+            }
+
+            /// <summary>
+            /// Writes the leading comments, then each section with its keys and comments in
+            /// order, and closes the writer and its stream.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void PuL9bvxtMX(StreamWriter writer) {
+                CacheStore.IndentWriter output = new CacheStore.IndentWriter(writer);
+                IEnumerator pending = pendingValues.GetEnumerator();
+                while (AdvanceEnumerator(pending))
+                    DeleteKey(output, pending.Current);
+
+                for (int i = 0; i < GetSectionCount(sections); i++) {
+                    object section = GetSectionAt(sections, i);
+                    output.WriteSection((string)GetSectionName(section), (string)GetSectionData(section));
+                    for (int j = 0; j < GetEntryCount(section); j++) {
+                        object item = GetEntryAt(section, j);
+                        if (GetKind(item) == CacheStore.ItemKind.Key)
+                            SetEntry(output, ((CacheStore.CacheItem)item).Name, GetEntryValue(item));
+                        else
+                            DeleteKey(output, GetEntryKey(item));
+                    }
+                }
+                ClearEntries(output);
+            }
+
+            /// <summary>
             /// Fills sections and pendingValues from the reader until TryReadSection reports no
             /// more items, then closes the reader, so the reader cannot be read again after this
             /// call.
@@ -328,6 +377,13 @@ namespace App.Security {
                 RunInit();
                 // Only this constructor sets reason; the other constructors leave it as "".
                 reason = ResourceCatalog.AlgorithmFactory.GetString(2802);
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public ConfigParseException(string message, CacheStore.SettingsReader reader)
+                : base(message) {
+                RunInit();
+                line = reader;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]

@@ -9,6 +9,53 @@ namespace App.Security
     {
         internal partial class IndentWriter : IDisposable
         {
+            private TextWriter inner;
+            private Stream baseStream;
+            private WriterState state = WriterState.Initial;
+            /// <summary>
+            /// The comment character, as the reader's default. atLineStart turns value quoting on.
+            /// </summary>
+            private char indentChar = ';';
+            private string textSeparator = "\r\n";
+            private StringBuilder buffer = new StringBuilder();
+            private bool atLineStart;
+            private bool disposed;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public IndentWriter(StreamWriter writer)
+            {
+                inner = writer;
+                baseStream = (Stream)GetBaseStream(writer);
+            }
+
+            /// <summary>
+            /// Writes "[name]" and the section's comment, if any; keys may follow from then on.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void WriteSection(string name, string comment)
+            {
+                ThrowIfClosed();
+                state = WriterState.Section;
+                WriteLine((string)ConcatThreeStrings("[", name, "]") + FormatLine(comment));
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void WriteAttribute(string key, string value)
+            {
+                EnsureReady();
+                WriteLine((string)ConcatThreeStrings(key, " = ", EscapeValue(value)));
+            }
+
+            /// <summary>
+            /// Flushes and closes the writer and its stream; nothing can be written afterwards.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void CloseWriter()
+            {
+                CloseWriter(inner);
+                state = WriterState.Closed;
+            }
+
             /// <summary>
             /// Writes one line: the indent character, then resource string 320, then the message.
             /// Any writer state except Closed is accepted.
