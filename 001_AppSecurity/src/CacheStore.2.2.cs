@@ -111,7 +111,7 @@ namespace App.Security
             public bool IsCollapsed;
             public EncryptionState Blob;
             public string OwnerName;
-            public bool IsExpired;
+            public bool SAYZA6bSnS;
             public DateTime ExpiryDate;
             public bool IsMultiUser;
             public LicenseTypes.LicenseKind Kind;

@@ -694,13 +694,12 @@ namespace App.Security
                 catch {
                     IsOpen = true;
                 }
-                // Both this block and the next write IsArchived, and the later block always runs,
-                // so its entry decides the final value.
+                // Entry 10016 holds SAYZA6bSnS, as BuildNode writes it and Load reads it.
                 if (GetValue(o, ResourceLookup.ResourceTable.GetString(10016)) != null) {
-                    IsArchived = bool.Parse((string)GetValue(o, LookupString(10016)));
+                    SAYZA6bSnS = bool.Parse((string)GetValue(o, LookupString(10016)));
                 }
                 else {
-                    IsArchived = false;
+                    SAYZA6bSnS = false;
                 }
                 if (GetValue(o, LookupString(9758)) != null) {
                     IsArchived = ToBoolean(GetValue(o, LookupString(9758)));
