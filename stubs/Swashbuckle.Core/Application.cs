@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Security;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -61,15 +62,15 @@ namespace Swashbuckle.Application
 				var doc = SwaggerGenerator.Build(_config, _docs, request);
 				var info = (Dictionary<string, object>)doc["info"];
 				var html = new StringBuilder("<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>")
-					.Append(WebUtility.HtmlEncode((string)info["title"])).Append("</title></head><body><h1>")
-					.Append(WebUtility.HtmlEncode((string)info["title"] + " " + (string)info["version"])).Append("</h1><p><a href=\"../docs/")
-					.Append(WebUtility.HtmlEncode((string)info["version"])).Append("\">swagger.json</a></p>");
+					.Append(SecurityElement.Escape((string)info["title"])).Append("</title></head><body><h1>")
+					.Append(SecurityElement.Escape((string)info["title"] + " " + (string)info["version"])).Append("</h1><p><a href=\"../docs/")
+					.Append(SecurityElement.Escape((string)info["version"])).Append("\">swagger.json</a></p>");
 				var open = ui.Expansion == Swashbuckle.Application.DocExpansion.None ? "" : " open";
 				foreach (var path in (IDictionary<string, Dictionary<string, object>>)doc["paths"])
 					foreach (var operation in path.Value)
 						html.Append("<details").Append(open).Append("><summary><b>").Append(operation.Key.ToUpperInvariant()).Append("</b> ")
-							.Append(WebUtility.HtmlEncode(path.Key)).Append("</summary><p>")
-							.Append(WebUtility.HtmlEncode(((Dictionary<string, object>)operation.Value).TryGetValue("summary", out var s) ? (string)s : ""))
+							.Append(SecurityElement.Escape(path.Key)).Append("</summary><p>")
+							.Append(SecurityElement.Escape(((Dictionary<string, object>)operation.Value).TryGetValue("summary", out var s) ? (string)s : ""))
 							.Append("</p></details>");
 				return new StringContent(html.Append("</body></html>").ToString(), Encoding.UTF8, "text/html");
 			}));
