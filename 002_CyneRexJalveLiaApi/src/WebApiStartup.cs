@@ -16,6 +16,31 @@ namespace CyneRex.JalveLia.Api
 {
     public class WebApiStartup
     {
+        private readonly IServiceProvider _provider;
+
+        /// <summary>
+        /// Takes the provider built from the services that AddJalveLiaApi filled.
+        /// </summary>
+        public WebApiStartup(IServiceProvider provider)
+        {
+            _provider = provider;
+        }
+
+        public void Configuration(IAppBuilder app)
+        {
+            var config = new HttpConfiguration();
+            config.DependencyResolver = new DefaultDependencyResolver(_provider);
+            config.Formatters.Clear();
+            config.Formatters.Add(new TaskTextJsonFormatter());
+            config.MessageHandlers.Add(new TaskSseMessageHandler());
+            config.AddApiVersioning(ConfigureApiVersioning);
+            config.MapHttpAttributeRoutes();
+            config.EnableSwagger(ConfigureSwaggerDocs).EnableSwaggerUi(ConfigureSwaggerUi);
+
+            app.UseCors(CorsOptions.AllowAll);
+            app.UseWebApi(config);
+        }
+
         private static string GetXmlCommentsPath()
         {
             var baseDir = AppDomain.CurrentDomain.BaseDirectory;

@@ -42,21 +42,20 @@ namespace CyneRex.JalveLia.Api.Dto
 		/// <summary>
 		/// Конструктор для создания экземпляра <see cref="TaskCategoryDto"/>.
 		/// </summary>
-		/// <param name="сategoryId">Идентификатор категории.</param>
+		/// <param name="categoryId">Идентификатор категории.</param>
 		/// <param name="name">Название категории.</param>
 		/// <param name="count">Количество задач/подзадач.</param>
 		/// <param name="kind">Вид категории.</param>
 		/// <param name="childs">Дочерние категории.</param>
 		public TaskCategoryDto(
-			Guid сategoryId,
+			Guid categoryId,
 			string name,
 			int count,
 			TaskCategoryKind kind,
 			TaskCategoryDto[] childs)
 		{
-			// The parameter name starts with a Cyrillic "с", so it does not bind to the JSON key
-			// "categoryId", and CategoryId stays empty when read from JSON.
-			CategoryId = сategoryId;
+			// The parameter name matches the JSON key "categoryId", so it binds when read from JSON.
+			CategoryId = categoryId;
 			Name = name;
 			Count = count;
 			Kind = kind;
