@@ -41,6 +41,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void MalformedLinesThrowConfigParseExceptionAtTheirLine()
+        {
+            foreach (string ini in new[] { "[one]\r\n[two\r\n", "[one]\r\nkey only\r\n" })
+            {
+                var error = Assert.Throws<CacheStore.ConfigParseException>(() => new CacheStore.EncryptionState(new MemoryStream(Encoding.UTF8.GetBytes(ini))));
+                Assert.Equal(2, error.Line());
+            }
+        }
+
+        [Fact]
         public void EntryTableKeepsOrderThroughInsertRemoveAndIndex()
         {
             var table = new CacheStore.EntryTable();

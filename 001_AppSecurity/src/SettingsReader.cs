@@ -90,14 +90,16 @@ namespace App.Security
       {
         ReadChar();
         int ch;
-        while ((ch = ReadChar()) != ']')
+        // Peeked first, so an error reports the header's own line.
+        while ((ch = PeekChar()) != ']')
         {
           if (IsLineEnd(ch))
           {
             throw new ConfigParseException("Section header without ']'", this);
           }
-          AppendChar(keyBuilder, (char)ch);
+          AppendChar(keyBuilder, (char)ReadChar());
         }
+        ReadChar();
         ClearBuilder(keyBuilder);
         state = ItemKind.Section;
         ReadLineEnd(null);
@@ -111,14 +113,15 @@ namespace App.Security
       private void ReadKeyEntry()
       {
         int ch;
-        while (Array.IndexOf(keyValueSeparators, (char)(ch = ReadChar())) < 0)
+        while (Array.IndexOf(keyValueSeparators, (char)(ch = PeekChar())) < 0)
         {
           if (IsLineEnd(ch))
           {
             throw new ConfigParseException("Key without a separator", this);
           }
-          AppendChar(keyBuilder, (char)ch);
+          AppendChar(keyBuilder, (char)ReadChar());
         }
+        ReadChar();
         ReadLineEnd(valueBuilder);
         ClearBuilder(keyBuilder);
         ClearBuilder(valueBuilder);
