@@ -102,6 +102,13 @@ namespace Program.Tests
 				TaskSseMessageHandler.SendEventToAll("hello");
 				Assert.Equal("event: message", await line());
 				Assert.Equal("data: hello", await line());
+				// A burst overlaps the writes to one client: none of its events may be lost.
+				for (int i = 0; i < 20; i++)
+					TaskSseMessageHandler.SendEventToAll("burst");
+				int received = 0;
+				for (string read; received < 20 && (read = await line()) != "timed out";)
+					received += read == "data: burst" ? 1 : 0;
+				Assert.Equal(20, received);
 			}
 		}
 

@@ -18,6 +18,11 @@ namespace CyneRex.JalveLia.Api
 
 		private readonly CancellationToken _cancellationToken;
 
+		/// <summary>
+		/// One event is written at a time: the writer throws on a write that starts while another is pending.
+		/// </summary>
+		private readonly SemaphoreSlim _sendLock = new SemaphoreSlim(1, 1);
+
 		private readonly Logger _log = NLog.LogManager.GetCurrentClassLogger();
 
 		public TaskSseClient(Stream stream, CancellationToken cancellationToken)
@@ -57,6 +62,7 @@ namespace CyneRex.JalveLia.Api
 
 		public async Task SendEvent(string data)
 		{
+			await _sendLock.WaitAsync();
 			try
 			{
 				await _writer.WriteLineAsync(data);
@@ -68,6 +74,10 @@ namespace CyneRex.JalveLia.Api
 			{
 				// Write errors, such as a client that has gone away, are logged and not rethrown.
 				_log.Error(e, nameof(TaskSseClient) + '.' + nameof(SendEvent));
+			}
+			finally
+			{
+				_sendLock.Release();
 			}
 		}
 	}
