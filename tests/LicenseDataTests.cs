@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Security.Cryptography;
 using App.Security;
 using App.Security.LicenseTypes;
 using Xunit;
@@ -58,6 +59,15 @@ namespace Program.Tests
                 Assert.True(Equals(f.GetValue(saved), f.GetValue(loaded)), name);
             }
             Assert.Equal(saved.ExtraData, loaded.ExtraData);
+        }
+
+        [Fact]
+        public void FileThatDoesNotDecryptThrowsInsteadOfReadingAsText()
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllBytes(path, new byte[] { 1, 2, 3 });
+            Assert.Throws<CryptographicException>(() => new CacheStore().DecryptFileToText(path));
+            File.Delete(path);
         }
     }
 }

@@ -48,6 +48,8 @@ namespace Program.Tests
                 var error = Assert.Throws<CacheStore.ConfigParseException>(() => new CacheStore.EncryptionState(new MemoryStream(Encoding.UTF8.GetBytes(ini))));
                 Assert.Equal(2, error.Line());
             }
+            // A key needs a section header before it.
+            Assert.Throws<CacheStore.ConfigParseException>(() => new CacheStore.EncryptionState(new MemoryStream(Encoding.UTF8.GetBytes("; head\r\nkey = 1\r\n[one]\r\n"))));
         }
 
         [Fact]

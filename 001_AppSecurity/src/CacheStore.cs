@@ -325,7 +325,8 @@ namespace App.Security
 			}
 			catch
 			{
-				return new byte[1];
+				// A wrong key or a corrupt or truncated file has no text to give: the caller gets the error.
+				throw;
 			}
 		}
 	}

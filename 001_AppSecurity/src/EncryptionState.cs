@@ -61,8 +61,8 @@ namespace App.Security {
 
             /// <summary>
             /// Fills sections and pendingValues from the reader until TryReadSection reports no
-            /// more items, then closes the reader, so the reader cannot be read again after this
-            /// call.
+            /// more items or a line fails to parse, then closes the reader, so the reader cannot
+            /// be read again after this call.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
             private void ProcessLine(CacheStore.SettingsReader reader) {
@@ -73,37 +73,42 @@ namespace App.Security {
                 bool inSection = false;
                 CacheStore.CacheEntry current = null;
 
-                while (IsSectionLine(reader)) {
-                    switch (GetEntryKind(reader)) {
-                        case CacheStore.ItemKind.Section:
-                            inSection = true;
-                            // A repeated section name drops the earlier section with all its keys,
-                            // so the last occurrence wins and names in sections stay unique. For
-                            // example, "[a] x=1" followed later by "[a] y=2" leaves one section a
-                            // holding only y.
-                            if (FindSection(sections, reader.Name) != null)
-                                RemoveSection(sections, reader.Name);
-                            current = new CacheStore.CacheEntry((string)GetLineName(reader), reader.GetCommentText());
-                            AddSection(sections, current);
-                            break;
-                        case CacheStore.ItemKind.Key:
-                            // The key name, its value text and its comment text are all stored on
-                            // the most recently read section.
-                            AddEntry(current, GetLineName(reader), GetLineContent(reader), GetLineValue(reader));
-                            break;
-                        case CacheStore.ItemKind.Comment:
-                            // Comments before the first section have no section to attach to, so
-                            // they are appended to pendingValues in file order.
-                            if (inSection)
-                                SetSectionName(current, GetLineValue(reader));
-                            else
-                                AddPendingValue(pendingValues, GetLineValue(reader));
-                            break;
+                try {
+                    while (IsSectionLine(reader)) {
+                        switch (GetEntryKind(reader)) {
+                            case CacheStore.ItemKind.Section:
+                                inSection = true;
+                                // A repeated section name drops the earlier section with all its keys,
+                                // so the last occurrence wins and names in sections stay unique. For
+                                // example, "[a] x=1" followed later by "[a] y=2" leaves one section a
+                                // holding only y.
+                                if (FindSection(sections, reader.Name) != null)
+                                    RemoveSection(sections, reader.Name);
+                                current = new CacheStore.CacheEntry((string)GetLineName(reader), reader.GetCommentText());
+                                AddSection(sections, current);
+                                break;
+                            case CacheStore.ItemKind.Key:
+                                // The key name, its value text and its comment text are all stored on
+                                // the most recently read section; a key before the first section
+                                // header has none, and the file is malformed.
+                                if (current == null)
+                                    throw new CacheStore.ConfigParseException("Key before any section", (Exception)null);
+                                AddEntry(current, GetLineName(reader), GetLineContent(reader), GetLineValue(reader));
+                                break;
+                            case CacheStore.ItemKind.Comment:
+                                // Comments before the first section have no section to attach to, so
+                                // they are appended to pendingValues in file order.
+                                if (inSection)
+                                    SetSectionName(current, GetLineValue(reader));
+                                else
+                                    AddPendingValue(pendingValues, GetLineValue(reader));
+                                break;
+                        }
                     }
+                } finally {
+                    // Also reached when a line fails to parse, so the reader is closed either way.
+                    ConsumeLine(reader);
                 }
-
-                // Reached only after the loop has ended by TryReadSection returning false.
-                ConsumeLine(reader);
             }
 
             /// <summary>
