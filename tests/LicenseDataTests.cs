@@ -47,7 +47,7 @@ namespace Program.Tests
                 IsPaused = false, IsStarted = false, IsMultiUser = true, Kind = LicenseKind.Runtime_Minutes, Version = 3,
                 IsOffline = true, HasExtraData = false, IsGrouped = true, Columns = 4, GraceDays = 9, OwnerName = "owner" };
             var written = new MemoryStream();
-            saved.BuildNode().PuL9bvxtMX(new StreamWriter(written));
+            saved.BuildNode().Save(new StreamWriter(written));
 
             var loaded = new CacheStore.LicenseData();
             loaded.Load(new CacheStore.EncryptionState(new MemoryStream(written.ToArray())));

@@ -12,7 +12,7 @@ namespace Program.Tests
         private static string Dump(CacheStore.EncryptionState state)
         {
             var text = new StringBuilder();
-            var sections = state.FZVBOdAhQa();
+            var sections = state.GetSections();
             for (int i = 0; i < sections.Count; i++)
             {
                 var section = sections.GetAt(i);
@@ -33,7 +33,7 @@ namespace Program.Tests
             string ini = "; head\r\n\r\n[one] ; first\r\nkey = value\r\n; note\r\nother=2\r\n\r\n[two]\nname = x y ; tail\n";
             var read = new CacheStore.EncryptionState(new MemoryStream(Encoding.UTF8.GetBytes(ini)));
             var written = new MemoryStream();
-            read.PuL9bvxtMX(new StreamWriter(written));
+            read.Save(new StreamWriter(written));
             var back = new CacheStore.EncryptionState(new MemoryStream(written.ToArray()));
 
             Assert.Equal("[one]key=value;other=2;[two]name=x y;", Dump(read));

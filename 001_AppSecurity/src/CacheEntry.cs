@@ -71,12 +71,6 @@ namespace App.Security
                 items[key] = new CacheItem(key, value, ItemKind.Key, comment);
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
-            public void fX2RH8G7MN(string key, string value, string comment)
-            {
-                AddKey(key, value, comment);
-            }
-
             /// <summary>
             /// The value stored under the key, or null when the section has no such key.
             /// </summary>

@@ -136,7 +136,7 @@ namespace App.Security
 
             internal static EntryCollection GetProtectedValue(object e)
             {
-                return ((EncryptionState)e).FZVBOdAhQa();
+                return ((EncryptionState)e).GetSections();
             }
 
             // The section of that name, or null.
@@ -174,13 +174,13 @@ namespace App.Security
 
             internal static void ConfigureParameters(object e, object o, object value, object comment)
             {
-                ((CacheEntry)e).fX2RH8G7MN((string)o, (string)value, (string)comment);
+                ((CacheEntry)e).AddKey((string)o, (string)value, (string)comment);
             }
 
             // Writes the state as text; the writer and its stream are closed afterwards.
             internal static void WriteProtectedStream(object e, StreamWriter o)
             {
-                ((EncryptionState)e).PuL9bvxtMX(o);
+                ((EncryptionState)e).Save(o);
             }
 
             internal static void ApplyVisitor(object e, object o)

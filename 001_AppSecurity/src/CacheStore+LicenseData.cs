@@ -38,7 +38,7 @@ namespace App.Security
                     ExpiryDate.Month.ToString((string)LookupString(1648)),
                     ExpiryDate.Day.ToString((string)LookupString(1648))), "");
 
-                writer.fX2RH8G7MN((string)LookupString(11070), IsCollapsed.ToString(), "");
+                writer.AddKey((string)LookupString(11070), IsCollapsed.ToString(), "");
 
                 ConfigureParameters(writer, ResourceLookup.ResourceTable.PccHb0Wiv(9860), IsEnabled.ToString(), "");
 
@@ -68,7 +68,7 @@ namespace App.Security
                 ConfigureParameters(writer, LookupString(10990), IsGrouped.ToString(), "");
 
                 ConfigureParameters(writer, LookupString(10546), Columns.ToString(), "");
-                writer.fX2RH8G7MN((string)LookupString(10594), GraceDays.ToString(), "");
+                writer.AddKey((string)LookupString(10594), GraceDays.ToString(), "");
 
                 // The blob is serialized into memory and converted to bytes before the writer and
                 // stream are closed. The bytes are then stored as formatted text in the same way
@@ -126,7 +126,7 @@ namespace App.Security
                 EncryptionState e = BuildReport(false, false);
                 MemoryStream o = new MemoryStream();
                 StreamWriter writer = new StreamWriter(o);
-                e.PuL9bvxtMX(writer);
+                e.Save(writer);
 
                 return (byte[])EncryptWith(new CacheStore(), o, true);
             }
@@ -137,7 +137,7 @@ namespace App.Security
                 EncryptionState e = BuildReport(true, false);
                 MemoryStream o = new MemoryStream();
                 StreamWriter writer = new StreamWriter(o);
-                e.PuL9bvxtMX(writer);
+                e.Save(writer);
 
                 return new CacheStore().EncryptStream(o, true);
             }
@@ -203,9 +203,9 @@ namespace App.Security
             {
                 EncryptionState fingerprint = new EncryptionState();
                 CacheEntry writer = new CacheEntry((string)LookupString(12142));
-                writer.fX2RH8G7MN(ResourceLookup.ResourceTable.PccHb0Wiv(12190), System.Convert.ToBase64String(e), "");
-                writer.fX2RH8G7MN((string)LookupString(12220), (string)ToBase64Text(this.Checksum), "");
-                ApplyVisitor(fingerprint.FZVBOdAhQa(), writer);
+                writer.AddKey(ResourceLookup.ResourceTable.PccHb0Wiv(12190), System.Convert.ToBase64String(e), "");
+                writer.AddKey((string)LookupString(12220), (string)ToBase64Text(this.Checksum), "");
+                ApplyVisitor(fingerprint.GetSections(), writer);
 
                 MemoryStream sw = new MemoryStream();
                 StreamWriter m = new StreamWriter(sw);

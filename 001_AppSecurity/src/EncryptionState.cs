@@ -30,7 +30,7 @@ namespace App.Security {
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public CacheStore.EntryCollection FZVBOdAhQa() {
+            public CacheStore.EntryCollection GetSections() {
                 return sections;
             }
 
@@ -39,7 +39,7 @@ namespace App.Security {
             /// order, and closes the writer and its stream.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void PuL9bvxtMX(StreamWriter writer) {
+            public void Save(StreamWriter writer) {
                 CacheStore.IndentWriter output = new CacheStore.IndentWriter(writer);
                 IEnumerator pending = pendingValues.GetEnumerator();
                 while (AdvanceEnumerator(pending))
