@@ -207,7 +207,7 @@ namespace App.Security
                 Lookup = new Hashtable();
                 Checksum = new byte[0];
                 // Called last, so it sees the object with every default already in place.
-                LvNDgWMZXn1p0nCyVS9(this);
+                CompleteInitialization(this);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -120,7 +120,7 @@ namespace App.Security
             }
 
             // Runs once the defaults are in place; the record needs nothing more.
-            internal static void LvNDgWMZXn1p0nCyVS9(object e)
+            internal static void CompleteInitialization(object e)
             {
             }
 
@@ -194,18 +194,13 @@ namespace App.Security
                 return ((string)e).TrimEnd('\\');
             }
 
-            internal static string eFVeV3MP4bPUDMB7Xge(object e)
+            internal static string TrimText(object e)
             {
                 return ((string)e).Trim();
             }
 
-            internal static int ugPfp9Minyv6ZbkcLPj(object e)
-            {
-                return ((string)e).Length;
-            }
-
             // Writes the state as text to the file, replacing what it held.
-            internal static void La64EeMzBhJOZHjFZ7u(object e, object o)
+            internal static void WriteToFile(object e, object o)
             {
                 WriteProtectedStream(e, new StreamWriter((string)o, false));
             }

@@ -18,22 +18,22 @@ namespace App.Security
                 string savedDomain = Domain;
                 // ConnectionString is replaced by the result of this call before it is saved, so
                 // the value restored at the end is the converted one, not the value held on entry.
-                ConnectionString = (string)eFVeV3MP4bPUDMB7Xge(ConnectionString);
+                ConnectionString = TrimText(ConnectionString);
                 string savedConnectionString = ConnectionString;
 
                 // Empty fields are skipped and stay empty; only non-empty values are rewritten
                 // relative to the target file.
-                if (ugPfp9Minyv6ZbkcLPj(Owner) > 0)
+                if (LengthOf(Owner) > 0)
                     Owner = GetRelativePath(path, Owner);
-                if (ugPfp9Minyv6ZbkcLPj(FontFamily) > 0)
+                if (LengthOf(FontFamily) > 0)
                     FontFamily = GetRelativePath(path, FontFamily);
                 if (Folder.Length > 0)
                     Folder = GetRelativePath(path, Folder);
-                if (ugPfp9Minyv6ZbkcLPj(Header) > 0)
+                if (LengthOf(Header) > 0)
                     Header = GetRelativePath(path, Header);
                 if (ConnectionString.Length > 0)
                     ConnectionString = GetRelativePath(path, ConnectionString);
-                if (ugPfp9Minyv6ZbkcLPj(Domain) > 0)
+                if (LengthOf(Domain) > 0)
                     Domain = GetRelativePath(path, Domain);
 
                 if (binary)
@@ -47,7 +47,7 @@ namespace App.Security
                 }
                 else
                 {
-                    La64EeMzBhJOZHjFZ7u(BuildReport(false, false), path);
+                    WriteToFile(BuildReport(false, false), path);
                 }
 
                 // Restoration is skipped if writing throws, leaving the fields relative.

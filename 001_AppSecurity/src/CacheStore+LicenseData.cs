@@ -59,7 +59,7 @@ namespace App.Security
                 // ExtraData is replaced with a fresh value before it is written. Every build
                 // therefore stores a new value, and this step has to run before the line that
                 // serializes it.
-                ExtraData = new ChecksumBuilder().tmapPgbym2();
+                ExtraData = new ChecksumBuilder().CreateRandomBytes();
 
                 ConfigureParameters(writer, LookupString(12054), ToBase64Text(this.ExtraData), "");
 

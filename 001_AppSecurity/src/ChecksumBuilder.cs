@@ -52,7 +52,7 @@ namespace App.Security
         /// <summary>
         /// A fresh random value on every call.
         /// </summary>
-        public byte[] tmapPgbym2()
+        public byte[] CreateRandomBytes()
         {
             byte[] value = new byte[16];
             using (RandomNumberGenerator random = RandomNumberGenerator.Create())
