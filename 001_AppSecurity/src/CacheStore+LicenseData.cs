@@ -23,9 +23,9 @@ namespace App.Security
                 // Each byte is formatted with the same format string and joined with no separator,
                 // so the text can only be split back into bytes if that format gives a fixed width
                 // per byte.
-                for (Int32 i = 0; i < ((Array)ExportKeyHolder(KeyStore)).Length; i++)
+                for (Int32 i = 0; i < ExportKeyHolder(KeyStore).Length; i++)
                 {
-                    keyText += ((byte[])ExportKeyHolder(KeyStore))[i].ToString(ResourceLookup.ResourceTable.PccHb0Wiv(1632));
+                    keyText += ExportKeyHolder(KeyStore)[i].ToString(ResourceLookup.ResourceTable.PccHb0Wiv(1632));
                 }
                 ConfigureParameters(writer, LookupString(8842), keyText, "");
 
@@ -76,12 +76,12 @@ namespace App.Security
                 MemoryStream blobStream = new MemoryStream();
                 StreamWriter blobWriter = new StreamWriter(blobStream);
                 WriteProtectedStream(Blob, blobWriter);
-                byte[] blobBytes = (byte[])ToByteArray(blobStream);
+                byte[] blobBytes = ToByteArray(blobStream);
 
                 String blobText = "";
                 for (Int32 i = 0; i < blobBytes.Length; i++)
                 {
-                    blobText = (String)ConcatStrings(blobText, blobBytes[i].ToString(ResourceLookup.ResourceTable.PccHb0Wiv(1632)));
+                    blobText = ConcatStrings(blobText, blobBytes[i].ToString(ResourceLookup.ResourceTable.PccHb0Wiv(1632)));
                 }
 
                 CloseWriter(blobWriter);
@@ -96,24 +96,24 @@ namespace App.Security
                 // Each entry is written as key, separator, value, separator. The key and the value
                 // go through the same replacements so that the separator cannot appear inside
                 // them. If the table is empty, an empty string is still stored under this name.
-                IDictionaryEnumerator entries = (IDictionaryEnumerator)GetTableEnumerator(Lookup);
+                IDictionaryEnumerator entries = GetTableEnumerator(Lookup);
                 while (MoveNextEntry(entries))
                 {
                     String[] parameters = new String[5];
                     parameters[0] = dataBlocks;
-                    parameters[1] = ((String)ReplaceText(GetEntryKey(entries).ToString(), LookupString(9006), ResourceLookup.ResourceTable.PccHb0Wiv(9012))).Replace((string)LookupString(2460), (string)LookupString(9028));
+                    parameters[1] = ReplaceText(GetEntryKey(entries).ToString(), LookupString(9006), ResourceLookup.ResourceTable.PccHb0Wiv(9012)).Replace((string)LookupString(2460), (string)LookupString(9028));
                     parameters[2] = (string)LookupString(2460);
-                    parameters[3] = (String)ReplaceText(ReplaceText(entries.Value.ToString(), LookupString(9006), LookupString(9012)), LookupString(2460), LookupString(9028));
+                    parameters[3] = ReplaceText(ReplaceText(entries.Value.ToString(), LookupString(9006), LookupString(9012)), LookupString(2460), LookupString(9028));
                     parameters[4] = ResourceLookup.ResourceTable.PccHb0Wiv(2460);
-                    dataBlocks = (String)ConcatArray(parameters);
+                    dataBlocks = ConcatArray(parameters);
                 }
                 // This replacement runs once over the whole joined text, after every entry has
                 // been added.
-                dataBlocks = (String)ReplaceText(dataBlocks, ResourceLookup.ResourceTable.PccHb0Wiv(9044), LookupString(9050));
+                dataBlocks = ReplaceText(dataBlocks, ResourceLookup.ResourceTable.PccHb0Wiv(9044), LookupString(9050));
 
                 ConfigureParameters(writer, LookupString(9056), dataBlocks, "");
 
-                ((EntryCollection)GetProtectedValue(result)).AddEntry(writer);
+                GetProtectedValue(result).AddEntry(writer);
 
                 return result;
             }
@@ -128,7 +128,7 @@ namespace App.Security
                 StreamWriter writer = new StreamWriter(o);
                 e.Save(writer);
 
-                return (byte[])EncryptWith(new CacheStore(), o, true);
+                return EncryptWith(new CacheStore(), o, true);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -153,7 +153,7 @@ namespace App.Security
                 writer = new StreamWriter(o);
                 WriteProtectedStream(e, writer);
 
-                return (byte[])EncryptWith(new CacheStore(), o, true);
+                return EncryptWith(new CacheStore(), o, true);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -165,7 +165,7 @@ namespace App.Security
                 StreamWriter writer = new StreamWriter(o);
                 WriteProtectedStream(e, writer);
 
-                return (byte[])EncryptWith(new CacheStore(), o, true);
+                return EncryptWith(new CacheStore(), o, true);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -204,7 +204,7 @@ namespace App.Security
                 EncryptionState fingerprint = new EncryptionState();
                 CacheEntry writer = new CacheEntry((string)LookupString(12142));
                 writer.AddKey(ResourceLookup.ResourceTable.PccHb0Wiv(12190), System.Convert.ToBase64String(e), "");
-                writer.AddKey((string)LookupString(12220), (string)ToBase64Text(this.Checksum), "");
+                writer.AddKey((string)LookupString(12220), ToBase64Text(this.Checksum), "");
                 ApplyVisitor(fingerprint.GetSections(), writer);
 
                 MemoryStream sw = new MemoryStream();
@@ -235,12 +235,12 @@ namespace App.Security
                     // Both paths are normalized and given the same suffix before the
                     // case-normalized containment test. Marker text is stripped from o only for
                     // this test.
-                    if (String.Concat((String)NormalizeCase(PreparePath(((String)ReplaceText(o, LookupString(12258), "")).Replace((string)LookupString(12264), ""))), (String)LookupString(12270)).IndexOf((String)NormalizeCase(ConcatStrings(PreparePath(e), ResourceLookup.ResourceTable.PccHb0Wiv(12270)))) >= 0)
+                    if (String.Concat(NormalizeCase(PreparePath(ReplaceText(o, LookupString(12258), "").Replace((string)LookupString(12264), ""))), (String)LookupString(12270)).IndexOf(NormalizeCase(ConcatStrings(PreparePath(e), ResourceLookup.ResourceTable.PccHb0Wiv(12270)))) >= 0)
                     {
                         // The cut uses the length of the prepared base path and drops any leading
                         // backslashes. For example, a base of "C:\p" and a path of "C:\p\a.txt"
                         // give "a.txt".
-                        result = (String)TrimStartChars(SubstringFrom(o, ((String)PreparePath(e)).Length), new Char[]
+                        result = TrimStartChars(SubstringFrom(o, PreparePath(e).Length), new Char[]
                         {
                             '\\'
                         });
@@ -273,7 +273,7 @@ namespace App.Security
                     {
                         // Marker text is removed only to test whether the path is rooted. The
                         // value returned is the original o.
-                        if (System.IO.Path.IsPathRooted((string)ReplaceText(ReplaceText(o, LookupString(12258), ""), ResourceLookup.ResourceTable.PccHb0Wiv(12264), "")))
+                        if (System.IO.Path.IsPathRooted(ReplaceText(ReplaceText(o, LookupString(12258), ""), ResourceLookup.ResourceTable.PccHb0Wiv(12264), "")))
                         {
                             result = o;
                         }
@@ -281,7 +281,7 @@ namespace App.Security
                         {
                             // A relative path is joined to the prepared base path with one
                             // backslash. For example, "C:\p" and "a.txt" give "C:\p\a.txt".
-                            result = (string)ConcatObjects(PreparePath(e), '\\', o);
+                            result = ConcatObjects(PreparePath(e), '\\', o);
                         }
                     }
                 }

@@ -53,7 +53,7 @@ namespace App.Security
 			string salt = (string)BoxInt (436);
 			if (salt.Length == 12)
 			{
-				salt = (string)ConcatStrings (salt, ResourceLookup.ResourceTable.PccHb0Wiv(488));
+				salt = ConcatStrings (salt, ResourceLookup.ResourceTable.PccHb0Wiv(488));
 			}
 		}
 
@@ -73,7 +73,7 @@ namespace App.Security
 
 		public void SaveTransformedFile(string text, string path)
 		{
-			byte[] textBytes = (byte[])GetEncodedBytes(GetUnicodeEncoding(), text);
+			byte[] textBytes = GetEncodedBytes(GetUnicodeEncoding(), text);
 			MemoryStream buffer = new MemoryStream ();
 			WriteBytes(buffer, textBytes, 0, textBytes.Length);
 			byte[] encrypted = EncryptStream(buffer, true);
@@ -97,7 +97,7 @@ namespace App.Security
 			var buffer = new MemoryStream ();
 			WriteBytes(buffer, fileBytes, 0, fileBytes.Length);
 			byte[] decrypted = DecryptStream(buffer, true);
-			return (string)GetDecodedString(GetUnicodeEncoding(), decrypted, 0, decrypted.Length );
+			return GetDecodedString(GetUnicodeEncoding(), decrypted, 0, decrypted.Length );
 		}
 
 		public byte[] ReadFileWithKey(string path, byte[] key)
@@ -134,12 +134,12 @@ namespace App.Security
 				{
 					ivBytes[i] = CharToByte(GetCharAt(iv, i));
 				}
-				var algorithm = (SymmetricAlgorithm)GetProviderInstance();
+				var algorithm = GetProviderInstance();
 				SetCipherMode(algorithm, CipherMode.CBC);
 				var encryptor = algorithm.CreateEncryptor (keyBytes, ivBytes);
 				var output = new MemoryStream ();
 				var cryptoStream = new CryptoStream (output, encryptor, CryptoStreamMode.Write);
-				byte[] data = (byte[])ToByteArray(source);
+				byte[] data = ToByteArray(source);
 				WriteBytes(cryptoStream, data, 0, data.Length);
 				cryptoStream.FlushFinalBlock();
 				byte[] result = output.ToArray();
@@ -165,15 +165,15 @@ namespace App.Security
 			{
 				var ivBytes = iv;
 				var keyBytes = key;
-				var algorithm = (SymmetricAlgorithm)GetProviderInstance();
+				var algorithm = GetProviderInstance();
 				algorithm.Mode = CipherMode.CBC;
-				var encryptor = (ICryptoTransform)CreateEncryptor2(algorithm, keyBytes, ivBytes);
+				var encryptor = CreateEncryptor2(algorithm, keyBytes, ivBytes);
 				var output = new MemoryStream() ;
 				var cryptoStream = new CryptoStream( output, encryptor, CryptoStreamMode.Write);
 				var input = data;
 				cryptoStream.Write(input, 0, input.Length);
 				cryptoStream.FlushFinalBlock();
-				var result = (byte[])ToByteArray(output);
+				var result = ToByteArray(output);
 				CloseStream(output);
 				CloseStream(cryptoStream);
 				return result;
@@ -182,7 +182,7 @@ namespace App.Security
 			{
 				try
 				{
-					System.Windows.Forms.MessageBox.Show((string)ConcatFour(BoxInt(702), errorCode.ToString(), BoxInt(320), ex.ToString()));
+					System.Windows.Forms.MessageBox.Show(ConcatFour(BoxInt(702), errorCode.ToString(), BoxInt(320), ex.ToString()));
 				}
 				catch {}
 			}
@@ -211,7 +211,7 @@ namespace App.Security
 				{
 					ivBytes[i] = CharToByte(iv[i]);
 				}
-				var algorithm = (SymmetricAlgorithm)GetProviderInstance();
+				var algorithm = GetProviderInstance();
 				SetCipherMode(algorithm, CipherMode.CBC);
 				var encryptor = algorithm.CreateEncryptor (keyBytes, ivBytes);
 				var output = new MemoryStream ();
@@ -219,7 +219,7 @@ namespace App.Security
 				var input = data;
 				WriteBytes(cryptoStream, input, 0, input.Length );
 				cryptoStream.FlushFinalBlock ();
-				var result = (byte[])ToByteArray(output);
+				var result = ToByteArray(output);
 				CloseStream (output);
 				CloseStream (cryptoStream);
 				return result;
@@ -251,15 +251,15 @@ namespace App.Security
 				{
 					ivBytes[i] = CharToByte(GetCharAt(iv, i));
 				}
-				var algorithm = (SymmetricAlgorithm)GetProviderInstance ();
+				var algorithm = GetProviderInstance ();
 				algorithm.Mode = CipherMode.CBC ;
-				var encryptor = (ICryptoTransform)CreateEncryptor2 (algorithm, keyBytes, ivBytes);
+				var encryptor = CreateEncryptor2 (algorithm, keyBytes, ivBytes);
 				var output = new MemoryStream () ;
 				var cryptoStream = new CryptoStream (output, encryptor, CryptoStreamMode.Write);
 				var input = source.ToArray();
 				WriteBytes (cryptoStream, input, 0, input.Length);
 				FlushCryptoStream(cryptoStream);
-				var result = (byte[])ToByteArray(output) ;
+				var result = ToByteArray(output) ;
 				CloseStream(output);
 				cryptoStream.Close();
 				return result;
@@ -310,15 +310,15 @@ namespace App.Security
 				{
 					ivBytes[i] = CharToByte(iv[i]);
 				}
-				var algorithm = (SymmetricAlgorithm)GetProviderInstance();
+				var algorithm = GetProviderInstance();
 				SetCipherMode(algorithm, CipherMode.CBC);
-				var decryptor = (ICryptoTransform)CreateDecryptor2(algorithm, keyBytes, ivBytes);
+				var decryptor = CreateDecryptor2(algorithm, keyBytes, ivBytes);
 				var output = new MemoryStream ();
 				var cryptoStream = new CryptoStream (output, decryptor, CryptoStreamMode.Write);
-				byte[] input = (byte[])ToByteArray(source);
+				byte[] input = ToByteArray(source);
 				WriteBytes(cryptoStream, input, 0, input.Length);
 				FlushCryptoStream(cryptoStream);
-				var result = (byte[])ToByteArray(output);
+				var result = ToByteArray(output);
 				CloseStream(output);
 				CloseStream(cryptoStream);
 				return result;

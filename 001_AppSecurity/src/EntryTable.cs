@@ -173,7 +173,7 @@ namespace App.Security
                 // An index equal to Count appends. Only the upper bound is checked here.
                 if (index > Count)
                 {
-                    throw new ArgumentOutOfRangeException(ResourceCatalog.AlgorithmFactory.PccHb0Wiv(3416) as string);
+                    throw new ArgumentOutOfRangeException(ResourceCatalog.AlgorithmFactory.PccHb0Wiv(3416));
                 }
                 TablePut(lookup, key, value);
                 ListInsertAt(entries, index, new DictionaryEntry(key, value));
