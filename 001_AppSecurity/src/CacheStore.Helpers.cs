@@ -94,9 +94,9 @@ namespace App.Security
 
 		internal static void SetCipherMode(SymmetricAlgorithm algorithm, CipherMode mode) => algorithm.Mode = mode;
 
-		internal static ICryptoTransform CreateEncryptor2(SymmetricAlgorithm algorithm, byte[] key, byte[] iv) => algorithm.CreateEncryptor(key, iv);
+		internal static ICryptoTransform CreateEncryptor(SymmetricAlgorithm algorithm, byte[] key, byte[] iv) => algorithm.CreateEncryptor(key, iv);
 
-		internal static ICryptoTransform CreateDecryptor2(SymmetricAlgorithm algorithm, byte[] key, byte[] iv) => algorithm.CreateDecryptor(key, iv);
+		internal static ICryptoTransform CreateDecryptor(SymmetricAlgorithm algorithm, byte[] key, byte[] iv) => algorithm.CreateDecryptor(key, iv);
 
 		internal static void FlushCryptoStream(CryptoStream stream) => stream.FlushFinalBlock();
 

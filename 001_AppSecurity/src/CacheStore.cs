@@ -167,7 +167,7 @@ namespace App.Security
 				var keyBytes = key;
 				var algorithm = GetProviderInstance();
 				algorithm.Mode = CipherMode.CBC;
-				var encryptor = CreateEncryptor2(algorithm, keyBytes, ivBytes);
+				var encryptor = CreateEncryptor(algorithm, keyBytes, ivBytes);
 				var output = new MemoryStream() ;
 				var cryptoStream = new CryptoStream( output, encryptor, CryptoStreamMode.Write);
 				var input = data;
@@ -253,7 +253,7 @@ namespace App.Security
 				}
 				var algorithm = GetProviderInstance ();
 				algorithm.Mode = CipherMode.CBC ;
-				var encryptor = CreateEncryptor2 (algorithm, keyBytes, ivBytes);
+				var encryptor = CreateEncryptor (algorithm, keyBytes, ivBytes);
 				var output = new MemoryStream () ;
 				var cryptoStream = new CryptoStream (output, encryptor, CryptoStreamMode.Write);
 				var input = source.ToArray();
@@ -312,7 +312,7 @@ namespace App.Security
 				}
 				var algorithm = GetProviderInstance();
 				SetCipherMode(algorithm, CipherMode.CBC);
-				var decryptor = CreateDecryptor2(algorithm, keyBytes, ivBytes);
+				var decryptor = CreateDecryptor(algorithm, keyBytes, ivBytes);
 				var output = new MemoryStream ();
 				var cryptoStream = new CryptoStream (output, decryptor, CryptoStreamMode.Write);
 				byte[] input = ToByteArray(source);

@@ -205,7 +205,7 @@ namespace App.Security
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public IEnumerator GetEnumerator2()
+            public IEnumerator GetEnumerator()
             {
                 // All three enumerators are built over the ordered list, so enumeration follows
                 // insertion order.
