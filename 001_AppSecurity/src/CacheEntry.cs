@@ -36,7 +36,7 @@ namespace App.Security
             /// The comment written after the section header, or null.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public string GetData()
+            public string GetComment()
             {
                 return comment;
             }
@@ -57,7 +57,7 @@ namespace App.Security
             /// Appends a comment line; a null text stands for a blank line.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void Register(string text)
+            public void AddComment(string text)
             {
                 items.Add(new object(), new CacheItem(null, null, ItemKind.Comment, text));
             }

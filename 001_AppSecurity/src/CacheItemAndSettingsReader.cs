@@ -63,11 +63,11 @@ namespace App.Security
       private TextReader reader;
       private bool isEndOfFile;
       private StringBuilder keyBuilder = new StringBuilder(), valueBuilder = new StringBuilder(), commentBuilder = new StringBuilder();
-      private ReadStatus lineKind = ReadStatus.Initial;
+      private ReadStatus readStatus = ReadStatus.Initial;
       private bool hasComment;
       private bool isDisposed;
-      private bool ignoreWhitespace, atLineStart = true;
-      private char[] entrySeparators = new char[1] { ';' }, keyValueSeparators = new char[1] { '=' };
+      private bool ignoreWhitespace, inlineComments = true;
+      private char[] commentChars = new char[1] { ';' }, keyValueSeparators = new char[1] { '=' };
 
       /// <summary>
       /// The reader opens the file here and owns it, closing it on CloseReader or Dispose.
@@ -93,15 +93,15 @@ namespace App.Security
       /// CloseReader it returns false and reads nothing.
       /// </summary>
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      public bool TryReadSection()
+      public bool TryReadItem()
       {
         bool result = false;
-        if (lineKind == ReadStatus.EndOfFile || lineKind == ReadStatus.Closed)
+        if (readStatus == ReadStatus.EndOfFile || readStatus == ReadStatus.Closed)
         {
           return result;
         }
-        lineKind = ReadStatus.Interactive;
-        result = ReadValue();
+        readStatus = ReadStatus.Interactive;
+        result = ReadItem();
         return result;
       }
 
@@ -110,12 +110,12 @@ namespace App.Security
       /// read is not a section.
       /// </summary>
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      public bool TryReadBlankLine()
+      public bool TryReadNextSection()
       {
         bool result;
         do
         {
-          result = TryReadSection();
+          result = TryReadItem();
         }
         while (result && state != ItemKind.Section);
         return result;
@@ -131,7 +131,7 @@ namespace App.Security
         bool result;
         do
         {
-          result = TryReadSection();
+          result = TryReadItem();
           if (state == ItemKind.Section)
           {
             return false;
@@ -147,13 +147,13 @@ namespace App.Security
 
       /// <summary>
       /// Buffers are flushed first, so Name, value and comment are empty once the reader is closed.
-      /// Setting Closed makes TryReadSection return false from then on.
+      /// Setting Closed makes TryReadItem return false from then on.
       /// </summary>
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       public void CloseReader()
       {
         FlushBuffers();
-        lineKind = ReadStatus.Closed;
+        readStatus = ReadStatus.Closed;
         if (reader != null)
         {
           CloseTextReader(reader);
@@ -228,9 +228,9 @@ namespace App.Security
 
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       [System.Runtime.CompilerServices.SpecialName]
-      public ReadStatus GetLineKind()
+      public ReadStatus GetReadStatus()
       {
-        return lineKind;
+        return readStatus;
       }
 
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -249,16 +249,16 @@ namespace App.Security
 
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       [System.Runtime.CompilerServices.SpecialName]
-      public bool GetAtLineStart()
+      public bool GetInlineComments()
       {
-        return atLineStart;
+        return inlineComments;
       }
 
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       [System.Runtime.CompilerServices.SpecialName]
-      public void SetAtLineStart(bool value)
+      public void SetInlineComments(bool value)
       {
-        atLineStart = value;
+        inlineComments = value;
       }
 
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -322,7 +322,7 @@ namespace App.Security
       }
 
       /// <summary>
-      /// Returns the reader to an empty item with no comment. ReadValue calls it before every item,
+      /// Returns the reader to an empty item with no comment. ReadItem calls it before every item,
       /// so no values carry over from the previous item.
       /// </summary>
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -341,7 +341,7 @@ namespace App.Security
       /// and newline branches consume it here.
       /// </summary>
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      private bool ReadValue()
+      private bool ReadItem()
       {
         bool result = true;
         int ch = PeekChar();
@@ -358,20 +358,20 @@ namespace App.Security
         }
         switch (ch)
         {
-          // End of input is the only case that returns false. From then on TryReadSection returns
+          // End of input is the only case that returns false. From then on TryReadItem returns
           // false without reading again.
           case -1:
-            lineKind = ReadStatus.EndOfFile;
+            readStatus = ReadStatus.EndOfFile;
             result = false;
             break;
           // Leading tabs, spaces and carriage returns are skipped, then parsing restarts at the
-          // next character. The recursive call sets the state and lineKind, but its return value
+          // next character. The recursive call sets the state and readStatus, but its return value
           // is dropped, so this branch always returns true.
           case '\t':
           case '\r':
           case ' ':
             SkipWhitespace();
-            ReadValue();
+            ReadItem();
             break;
           // A bare newline is a blank line. Only the newline is consumed, the state stays Empty,
           // and the call still returns true.
@@ -395,18 +395,18 @@ namespace App.Security
         SkipWhitespace();
         hasComment = true;
         // The loop appends every character read, including the one that ends the line.
-        // ClearBuilder then passes the whole collected text through NormalizeText.
+        // TrimBuilder then passes the whole collected text through NormalizeText.
         do
         {
           ch = ReadChar();
           AppendChar(commentBuilder, (char)ch);
         }
         while (!IsLineEnd(ch));
-        ClearBuilder(commentBuilder);
+        TrimBuilder(commentBuilder);
       }
 
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      private void ClearBuilder(StringBuilder builder)
+      private void TrimBuilder(StringBuilder builder)
       {
         // The text is copied before the builder is emptied, because the builder is then refilled
         // from that copy.

@@ -26,7 +26,7 @@ namespace App.Security {
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
             public EncryptionState(Stream stream) {
-                ProcessLine(ReadLine(new StreamReader(stream), CacheStore.LineMode.Standard));
+                Load(CreateReader(new StreamReader(stream), CacheStore.LineMode.Standard));
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -43,39 +43,39 @@ namespace App.Security {
                 CacheStore.IndentWriter output = new CacheStore.IndentWriter(writer);
                 IEnumerator pending = pendingValues.GetEnumerator();
                 while (AdvanceEnumerator(pending))
-                    DeleteKey(output, pending.Current);
+                    WriteComment(output, pending.Current);
 
                 for (int i = 0; i < GetSectionCount(sections); i++) {
                     object section = GetSectionAt(sections, i);
-                    output.WriteSection((string)GetSectionName(section), (string)GetSectionData(section));
+                    output.WriteSection((string)GetSectionName(section), (string)GetSectionComment(section));
                     for (int j = 0; j < GetEntryCount(section); j++) {
                         object item = GetEntryAt(section, j);
                         if (GetKind(item) == CacheStore.ItemKind.Key)
-                            SetEntry(output, ((CacheStore.CacheItem)item).Name, GetEntryValue(item));
+                            WriteKey(output, ((CacheStore.CacheItem)item).Name, GetEntryValue(item));
                         else
-                            DeleteKey(output, GetEntryKey(item));
+                            WriteComment(output, GetEntryComment(item));
                     }
                 }
-                ClearEntries(output);
+                CloseOutput(output);
             }
 
             /// <summary>
-            /// Fills sections and pendingValues from the reader until TryReadSection reports no
+            /// Fills sections and pendingValues from the reader until TryReadItem reports no
             /// more items or a line fails to parse, then closes the reader, so the reader cannot
             /// be read again after this call.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            private void ProcessLine(CacheStore.SettingsReader reader) {
-                // Clears the reader's end-of-file flag before the first TryReadSection call.
-                SetConsumed(reader, false);
+            private void Load(CacheStore.SettingsReader reader) {
+                // Clears the reader's end-of-file flag before the first TryReadItem call.
+                SetEndOfFile(reader, false);
                 // Stays false until the first section header. It decides whether a comment line is
                 // registered on the current section or kept in pendingValues.
                 bool inSection = false;
                 CacheStore.CacheEntry current = null;
 
                 try {
-                    while (IsSectionLine(reader)) {
-                        switch (GetEntryKind(reader)) {
+                    while (ReadNextItem(reader)) {
+                        switch (GetItemKind(reader)) {
                             case CacheStore.ItemKind.Section:
                                 inSection = true;
                                 // A repeated section name drops the earlier section with all its keys,
@@ -84,7 +84,7 @@ namespace App.Security {
                                 // holding only y.
                                 if (FindSection(sections, reader.Name) != null)
                                     RemoveSection(sections, reader.Name);
-                                current = new CacheStore.CacheEntry((string)GetLineName(reader), reader.GetCommentText());
+                                current = new CacheStore.CacheEntry((string)GetItemName(reader), reader.GetCommentText());
                                 AddSection(sections, current);
                                 break;
                             case CacheStore.ItemKind.Key:
@@ -93,21 +93,21 @@ namespace App.Security {
                                 // header has none, and the file is malformed.
                                 if (current == null)
                                     throw new CacheStore.ConfigParseException("Key before any section", (Exception)null);
-                                AddEntry(current, GetLineName(reader), GetLineContent(reader), GetLineValue(reader));
+                                AddKey(current, GetItemName(reader), GetValueText(reader), GetCommentText(reader));
                                 break;
                             case CacheStore.ItemKind.Comment:
                                 // Comments before the first section have no section to attach to, so
                                 // they are appended to pendingValues in file order.
                                 if (inSection)
-                                    SetSectionName(current, GetLineValue(reader));
+                                    AddComment(current, GetCommentText(reader));
                                 else
-                                    AddPendingValue(pendingValues, GetLineValue(reader));
+                                    AddPendingValue(pendingValues, GetCommentText(reader));
                                 break;
                         }
                     }
                 } finally {
                     // Also reached when a line fails to parse, so the reader is closed either way.
-                    ConsumeLine(reader);
+                    CloseReader(reader);
                 }
             }
 
@@ -116,21 +116,21 @@ namespace App.Security {
             /// reader. Modes not named in the switch keep the reader's own default settings.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            private CacheStore.SettingsReader ReadLine(TextReader source, CacheStore.LineMode mode) {
+            private CacheStore.SettingsReader CreateReader(TextReader source, CacheStore.LineMode mode) {
                 CacheStore.SettingsReader reader = new CacheStore.SettingsReader(source);
 
                 switch (mode) {
                     case CacheStore.LineMode.ColonSeparated:
-                        // Both listed modes turn off SetAtLineStart. ColonSeparated makes ':' the
+                        // Both listed modes turn off inline comments. ColonSeparated makes ':' the
                         // only key/value separator.
-                        SetLineFlag(reader, false);
-                        SplitLine(reader, new char[] { ':' });
+                        SetInlineComments(reader, false);
+                        SetKeyValueSeparators(reader, new char[] { ':' });
                         break;
                     case CacheStore.LineMode.Lenient:
                         // Lenient keeps the default separators and instead turns on whitespace
                         // ignoring.
-                        SetLineFlag(reader, false);
-                        SetLineValid(reader, true);
+                        SetInlineComments(reader, false);
+                        SetIgnoreWhitespace(reader, true);
                         break;
                 }
 
@@ -170,164 +170,164 @@ namespace App.Security {
             /// NullReferenceException on the member call.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void DeleteKey(object e, object o) {
-                ((CacheStore.IndentWriter)e).WriteMessage((string)o);
+            internal static void WriteComment(object writer, object text) {
+                ((CacheStore.IndentWriter)writer).WriteComment((string)text);
             }
 
             /// <summary>
             /// Returns false once the enumerator has moved past the last element.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static bool AdvanceEnumerator(object e) {
-                return ((IEnumerator)e).MoveNext();
+            internal static bool AdvanceEnumerator(object enumerator) {
+                return ((IEnumerator)enumerator).MoveNext();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void ReleaseResource(object e) {
-                ((IDisposable)e).Dispose();
+            internal static void ReleaseResource(object resource) {
+                ((IDisposable)resource).Dispose();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetSectionAt(object e, int o) {
-                return ((CacheStore.EntryCollection)e).GetAt(o);
+            internal static object GetSectionAt(object sections, int index) {
+                return ((CacheStore.EntryCollection)sections).GetAt(index);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetSectionName(object e) {
-                return ((CacheStore.CacheEntry)e).Name;
+            internal static object GetSectionName(object section) {
+                return ((CacheStore.CacheEntry)section).Name;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetSectionData(object e) {
-                return ((CacheStore.CacheEntry)e).GetData();
+            internal static object GetSectionComment(object section) {
+                return ((CacheStore.CacheEntry)section).GetComment();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void SetEntry(object e, object o, object @as) {
-                ((CacheStore.IndentWriter)e).WriteAttribute((string)o, (string)@as);
+            internal static void WriteKey(object writer, object key, object value) {
+                ((CacheStore.IndentWriter)writer).WriteKey((string)key, (string)value);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetEntryAt(object e, int o) {
-                return ((CacheStore.CacheEntry)e).GetAt(o);
+            internal static object GetEntryAt(object section, int index) {
+                return ((CacheStore.CacheEntry)section).GetAt(index);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static CacheStore.ItemKind GetKind(object e) {
-                return ((CacheStore.CacheItem)e).Kind();
+            internal static CacheStore.ItemKind GetKind(object item) {
+                return ((CacheStore.CacheItem)item).Kind();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetEntryValue(object e) {
-                return ((CacheStore.CacheItem)e).Value();
+            internal static object GetEntryValue(object item) {
+                return ((CacheStore.CacheItem)item).Value();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetEntryKey(object e) {
-                return ((CacheStore.CacheItem)e).GetDescription();
+            internal static object GetEntryComment(object item) {
+                return ((CacheStore.CacheItem)item).GetDescription();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static int GetEntryCount(object e) {
-                return ((CacheStore.CacheEntry)e).GetCount();
+            internal static int GetEntryCount(object section) {
+                return ((CacheStore.CacheEntry)section).GetCount();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static int GetSectionCount(object e) {
-                return ((CacheStore.EntryCollection)e).Count;
+            internal static int GetSectionCount(object sections) {
+                return ((CacheStore.EntryCollection)sections).Count;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void ClearEntries(object e) {
-                ((CacheStore.IndentWriter)e).CloseWriter();
+            internal static void CloseOutput(object writer) {
+                ((CacheStore.IndentWriter)writer).CloseWriter();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void CloseWriter(object e) {
-                ((TextWriter)e).Close();
+            internal static void CloseWriter(object writer) {
+                ((TextWriter)writer).Close();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void SetConsumed(object e, bool o) {
-                ((CacheStore.SettingsReader)e).SetIsEndOfFile(o);
+            internal static void SetEndOfFile(object reader, bool value) {
+                ((CacheStore.SettingsReader)reader).SetIsEndOfFile(value);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static CacheStore.ItemKind GetEntryKind(object e) {
-                return ((CacheStore.SettingsReader)e).GetState();
+            internal static CacheStore.ItemKind GetItemKind(object reader) {
+                return ((CacheStore.SettingsReader)reader).GetState();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetLineValue(object e) {
-                return ((CacheStore.SettingsReader)e).GetCommentText();
+            internal static object GetCommentText(object reader) {
+                return ((CacheStore.SettingsReader)reader).GetCommentText();
             }
 
             /// <summary>
             /// Returns the index at which the value was added.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static int AddPendingValue(object e, object o) {
-                return ((ArrayList)e).Add(o);
+            internal static int AddPendingValue(object list, object value) {
+                return ((ArrayList)list).Add(value);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void SetSectionName(object e, object o) {
-                ((CacheStore.CacheEntry)e).Register((string)o);
+            internal static void AddComment(object section, object text) {
+                ((CacheStore.CacheEntry)section).AddComment((string)text);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object FindSection(object e, object o) {
-                return ((CacheStore.EntryCollection)e).FindByName((string)o);
+            internal static object FindSection(object sections, object name) {
+                return ((CacheStore.EntryCollection)sections).FindByName((string)name);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void RemoveSection(object e, object o) {
-                ((CacheStore.EntryCollection)e).RemoveByName((string)o);
+            internal static void RemoveSection(object sections, object name) {
+                ((CacheStore.EntryCollection)sections).RemoveByName((string)name);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetLineName(object e) {
-                return ((CacheStore.SettingsReader)e).Name;
+            internal static object GetItemName(object reader) {
+                return ((CacheStore.SettingsReader)reader).Name;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void AddSection(object e, object o) {
-                ((CacheStore.EntryCollection)e).AddEntry((CacheStore.CacheEntry)o);
+            internal static void AddSection(object sections, object section) {
+                ((CacheStore.EntryCollection)sections).AddEntry((CacheStore.CacheEntry)section);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetLineContent(object e) {
-                return ((CacheStore.SettingsReader)e).GetValueText();
+            internal static object GetValueText(object reader) {
+                return ((CacheStore.SettingsReader)reader).GetValueText();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void AddEntry(object e, object o, object @as, object by) {
-                ((CacheStore.CacheEntry)e).AddKey((string)o, (string)@as, (string)by);
+            internal static void AddKey(object section, object key, object value, object comment) {
+                ((CacheStore.CacheEntry)section).AddKey((string)key, (string)value, (string)comment);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static bool IsSectionLine(object e) {
-                return ((CacheStore.SettingsReader)e).TryReadSection();
+            internal static bool ReadNextItem(object reader) {
+                return ((CacheStore.SettingsReader)reader).TryReadItem();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void ConsumeLine(object e) {
-                ((CacheStore.SettingsReader)e).CloseReader();
+            internal static void CloseReader(object reader) {
+                ((CacheStore.SettingsReader)reader).CloseReader();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void SetLineFlag(object e, bool o) {
-                ((CacheStore.SettingsReader)e).SetAtLineStart(o);
+            internal static void SetInlineComments(object reader, bool value) {
+                ((CacheStore.SettingsReader)reader).SetInlineComments(value);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void SplitLine(object e, object o) {
-                ((CacheStore.SettingsReader)e).SetKeyValueSeparators((char[])o);
+            internal static void SetKeyValueSeparators(object reader, object separators) {
+                ((CacheStore.SettingsReader)reader).SetKeyValueSeparators((char[])separators);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void SetLineValid(object e, bool o) {
-                ((CacheStore.SettingsReader)e).SetIgnoreWhitespace(o);
+            internal static void SetIgnoreWhitespace(object reader, bool value) {
+                ((CacheStore.SettingsReader)reader).SetIgnoreWhitespace(value);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -341,15 +341,15 @@ namespace App.Security {
         /// </summary>
         [Serializable]
         internal sealed class ConfigParseException : SystemException {
-            private CacheStore.SettingsReader line;
+            private CacheStore.SettingsReader reader;
             private string reason = "";
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             [SpecialName]
             public int Column() {
                 // Without a reader, both Column and Line report 0.
-                if (line != null)
-                    return GetColumn(line);
+                if (reader != null)
+                    return GetColumn(reader);
 
                 return 0;
             }
@@ -357,8 +357,8 @@ namespace App.Security {
             [MethodImpl(MethodImplOptions.NoInlining)]
             [SpecialName]
             public int Line() {
-                if (line != null)
-                    return line.GetLineNumber();
+                if (reader != null)
+                    return reader.GetLineNumber();
 
                 return 0;
             }
@@ -367,7 +367,7 @@ namespace App.Security {
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get {
                     // Without a reader, the base message is returned unchanged.
-                    if (line == null) {
+                    if (reader == null) {
                         return base.Message;
                     }
                     // The invariant culture keeps the numbers formatted the same whatever the
@@ -388,7 +388,7 @@ namespace App.Security {
             public ConfigParseException(string message, CacheStore.SettingsReader reader)
                 : base(message) {
                 RunInit();
-                line = reader;
+                this.reader = reader;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -408,9 +408,9 @@ namespace App.Security {
                 // Base data is written first. Line and column are added as ints, and only when a
                 // reader is present.
                 base.GetObjectData(info, context);
-                if (line != null) {
-                    AddInfoValue(info, GetResourceString(2848), GetLine(line));
-                    AddInfoValue(info, GetResourceString(2872), GetColumn(line));
+                if (reader != null) {
+                    AddInfoValue(info, GetResourceString(2848), GetLine(reader));
+                    AddInfoValue(info, GetResourceString(2872), GetColumn(reader));
                 }
             }
 
@@ -424,8 +424,8 @@ namespace App.Security {
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static int GetColumn(object e) {
-                return ((CacheStore.SettingsReader)e).GetColumnNumber();
+            internal static int GetColumn(object reader) {
+                return ((CacheStore.SettingsReader)reader).GetColumnNumber();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -443,8 +443,8 @@ namespace App.Security {
             /// string. The format is applied with the given provider.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object FormatMessage(object e, object o, object @as) {
-                return string.Format((IFormatProvider)e, (string)o, (object[])@as);
+            internal static object FormatMessage(object provider, object format, object args) {
+                return string.Format((IFormatProvider)provider, (string)format, (object[])args);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -453,18 +453,18 @@ namespace App.Security {
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetResourceString(int e) {
-                return ResourceCatalog.AlgorithmFactory.GetString(e);
+            internal static object GetResourceString(int id) {
+                return ResourceCatalog.AlgorithmFactory.GetString(id);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static int GetLine(object e) {
-                return ((CacheStore.SettingsReader)e).GetLineNumber();
+            internal static int GetLine(object reader) {
+                return ((CacheStore.SettingsReader)reader).GetLineNumber();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static void AddInfoValue(object e, object o, int @as) {
-                ((SerializationInfo)e).AddValue((string)o, @as);
+            internal static void AddInfoValue(object info, object name, int value) {
+                ((SerializationInfo)info).AddValue((string)name, value);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -475,7 +475,7 @@ namespace App.Security {
 
         internal class SchemaVersionAttribute : Attribute {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public SchemaVersionAttribute(ulong e) {
+            public SchemaVersionAttribute(ulong version) {
                 InitRuntime();
             }
 
@@ -521,8 +521,8 @@ namespace App.Security {
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             [SpecialName]
-            public void SetKind(CacheStore.ItemKind e) {
-                valueKind = e;
+            public void SetKind(CacheStore.ItemKind kind) {
+                valueKind = kind;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]

@@ -13,12 +13,12 @@ namespace App.Security
             private Stream baseStream;
             private WriterState state = WriterState.Initial;
             /// <summary>
-            /// The comment character, as the reader's default. atLineStart turns value quoting on.
+            /// The comment character, as the reader's default. quoteValues turns value quoting on.
             /// </summary>
-            private char indentChar = ';';
-            private string textSeparator = "\r\n";
-            private StringBuilder buffer = new StringBuilder();
-            private bool atLineStart;
+            private char commentChar = ';';
+            private string lineSeparator = "\r\n";
+            private StringBuilder indent = new StringBuilder();
+            private bool quoteValues;
             private bool disposed;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -36,11 +36,11 @@ namespace App.Security
             {
                 ThrowIfClosed();
                 state = WriterState.Section;
-                WriteLine((string)ConcatThreeStrings("[", name, "]") + FormatLine(comment));
+                WriteLine((string)ConcatThreeStrings("[", name, "]") + FormatComment(comment));
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void WriteAttribute(string key, string value)
+            public void WriteKey(string key, string value)
             {
                 EnsureReady();
                 WriteLine((string)ConcatThreeStrings(key, " = ", EscapeValue(value)));
@@ -57,11 +57,11 @@ namespace App.Security
             }
 
             /// <summary>
-            /// Writes one line: the indent character, then resource string 320, then the message.
+            /// Writes one comment line: the comment character, then resource string 320, then the message.
             /// Any writer state except Closed is accepted.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void WriteMessage(string message)
+            public void WriteComment(string message)
             {
                 ThrowIfClosed();
                 // The first write moves the writer from Initial to Started. Later writes leave the
@@ -73,7 +73,7 @@ namespace App.Security
                 // A null message writes an empty line, with no prefix, instead of failing.
                 if (message != null)
                 {
-                    WriteLine(string.Concat(indentChar, GetResourceString(320), message));
+                    WriteLine(string.Concat(commentChar, GetResourceString(320), message));
                 }
                 else
                 {
@@ -111,9 +111,9 @@ namespace App.Security
             [MethodImpl(MethodImplOptions.NoInlining)]
             private string EscapeValue(string value)
             {
-                // Values are quoted only at the start of a line. Every occurrence of resource
+                // Values are quoted only when quoteValues is set. Every occurrence of resource
                 // string 3410 is then removed, including any inside the added quotes.
-                if (!atLineStart)
+                if (!quoteValues)
                 {
                     return SanitizeValue(value);
                 }
@@ -146,35 +146,35 @@ namespace App.Security
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            private string FormatLine(string value)
+            private string FormatComment(string value)
             {
                 // Null gives an empty string with no prefix. Otherwise the result is resource 320,
-                // indent char, resource 320, then the value.
+                // comment char, resource 320, then the value.
                 if (value == null)
                 {
                     return "";
                 }
                 object[] parts = new object[4];
                 parts[0] = GetResourceString(320);
-                parts[1] = indentChar;
+                parts[1] = commentChar;
                 parts[2] = GetResourceString(320);
                 parts[3] = value;
                 return (string)ConcatArray(parts);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            private void WriteBuffered(string text)
+            private void WriteIndented(string text)
             {
-                // Whatever the buffer holds is written in front of every line. The buffer is read
-                // here but never cleared.
-                WriteText(inner, ConcatStrings(buffer.ToString(), text));
+                // Whatever the indent holds is written in front of every line. It is read here but
+                // never cleared.
+                WriteText(inner, ConcatStrings(indent.ToString(), text));
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             private void WriteLine(string text)
             {
-                // Every line ends with textSeparator rather than Environment.NewLine.
-                WriteBuffered(ConcatStrings(text, textSeparator) as string);
+                // Every line ends with lineSeparator rather than Environment.NewLine.
+                WriteIndented(ConcatStrings(text, lineSeparator) as string);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]

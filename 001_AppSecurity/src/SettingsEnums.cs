@@ -4,7 +4,7 @@ namespace App.Security
     {
         /// <summary>
         /// What the reader's current item is, and what a section item holds. Comment and blank
-        /// lines are one kind: the reader marks them Empty and ProcessLine reads them as Comment.
+        /// lines are one kind: the reader marks them Empty and Load reads them as Comment.
         /// </summary>
         internal enum ItemKind
         {

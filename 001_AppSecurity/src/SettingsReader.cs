@@ -37,7 +37,7 @@ namespace App.Security
       [MethodImpl(MethodImplOptions.NoInlining)]
       private bool IsCommentChar(int ch)
       {
-        return Array.IndexOf(entrySeparators, (char)ch) >= 0;
+        return Array.IndexOf(commentChars, (char)ch) >= 0;
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)]
@@ -62,7 +62,7 @@ namespace App.Security
 
       /// <summary>
       /// Reads the rest of a line after a value or a section header: when comments are accepted
-      /// there (atLineStart), a comment character starts the item's comment; other text is dropped.
+      /// there (inlineComments), a comment character starts the item's comment; other text is dropped.
       /// </summary>
       [MethodImpl(MethodImplOptions.NoInlining)]
       private void ReadLineEnd(StringBuilder kept)
@@ -70,7 +70,7 @@ namespace App.Security
         int ch;
         while (!IsLineEnd(ch = ReadChar()))
         {
-          if (atLineStart && IsCommentChar(ch))
+          if (inlineComments && IsCommentChar(ch))
           {
             ReadComment();
             return;
@@ -100,7 +100,7 @@ namespace App.Security
           AppendChar(keyBuilder, (char)ReadChar());
         }
         ReadChar();
-        ClearBuilder(keyBuilder);
+        TrimBuilder(keyBuilder);
         state = ItemKind.Section;
         ReadLineEnd(null);
       }
@@ -123,8 +123,8 @@ namespace App.Security
         }
         ReadChar();
         ReadLineEnd(valueBuilder);
-        ClearBuilder(keyBuilder);
-        ClearBuilder(valueBuilder);
+        TrimBuilder(keyBuilder);
+        TrimBuilder(valueBuilder);
         state = ItemKind.Key;
       }
 
