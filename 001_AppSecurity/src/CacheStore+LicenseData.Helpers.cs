@@ -40,9 +40,9 @@ namespace App.Security
                     7832, IsSystem, 7918, IsInitialized, 7970, IsVisible, 8022, IsActive, 8228, IsFixed,
                     8320, Caption, 8390, Name2, 8470, Owner, 8510, Prefix, 8444, Code, 8906, Suffix,
                     8934, Author, 8968, Email, 8550, Domain, 8618, ConnectionString, 8668, Tooltip,
-                    8742, IsTemporary, 8802, IsReserved, 8842, FormatBytes(ExportKeyHolder(KeyStore)),
+                    8742, IsTemporary, 8802, IsReserved, 8842, FormatBytes(GetKeyBytes(KeyStore)),
                     8864, Title, 9056, FormatLookup(), 9114, IsIndexed });
-                ApplyVisitor(GetProtectedValue(result), general);
+                AddSection(GetProtectedValue(result), general);
 
                 CacheEntry state = new CacheEntry((string)LookupString(9178));
                 AddValues(state, new object[] {
@@ -56,25 +56,25 @@ namespace App.Security
                     10296, Alignment == LicenseTypes.LicenseKind.Trial_Days ? LookupString(12276) : Alignment,
                     10340, PageSize, 11224, Version, 10384, Margin, 10426, MaxRetries, 10478, SelectedIndex,
                     10546, Columns, 10594, GraceDays, 10652, FormatDate(CreatedAt), 11338, FormatDate(ExpiryDate) });
-                ApplyVisitor(GetProtectedValue(result), state);
+                AddSection(GetProtectedValue(result), state);
 
                 CacheEntry display = new CacheEntry((string)LookupString(11388));
                 AddValues(display, new object[] {
                     11406, Region, 11974, OwnerName, 11440, Language, 11482, Category, 11532, Mode,
                     11572, Theme, 11694, Icon, 11746, Font, 11794, Locale,
                     11858, ApiForwarders.ToHexString(PrimaryColor), 11918, ApiForwarders.ToHexString(SecondaryColor) });
-                ApplyVisitor(GetProtectedValue(result), display);
+                AddSection(GetProtectedValue(result), display);
 
                 return result;
             }
 
             // Pairs of entry number and value; each value is written as its own text (bool and
             // enum as their names, numbers in the current culture).
-            private static void AddValues(CacheEntry writer, object[] pairs)
+            private static void AddValues(CacheEntry section, object[] pairs)
             {
                 for (int i = 0; i < pairs.Length; i += 2)
                 {
-                    ConfigureParameters(writer, LookupString((int)pairs[i]), Convert.ToString(pairs[i + 1]), "");
+                    AddKey(section, LookupString((int)pairs[i]), Convert.ToString(pairs[i + 1]), "");
                 }
             }
 
@@ -120,7 +120,7 @@ namespace App.Security
             }
 
             // Runs once the defaults are in place; the record needs nothing more.
-            internal static void CompleteInitialization(object e)
+            internal static void CompleteInitialization(object record)
             {
             }
 
@@ -134,95 +134,95 @@ namespace App.Security
                 return SystemColors.Control;
             }
 
-            internal static EntryCollection GetProtectedValue(object e)
+            internal static EntryCollection GetProtectedValue(object state)
             {
-                return ((EncryptionState)e).GetSections();
+                return ((EncryptionState)state).GetSections();
             }
 
             // The section of that name, or null.
-            internal static CacheEntry GetSection(object e, object o)
+            internal static CacheEntry GetSection(object sections, object name)
             {
-                return ((EntryCollection)e).FindByName((string)o);
+                return ((EntryCollection)sections).FindByName((string)name);
             }
 
-            internal static CacheEntry FindEntry(object e, object o)
+            internal static CacheEntry FindEntry(object sections, object name)
             {
-                return ((EntryCollection)e).FindByName((string)o);
+                return ((EntryCollection)sections).FindByName((string)name);
             }
 
             // The value under the key, or null.
-            internal static string GetValue(object e, object o)
+            internal static string GetValue(object section, object key)
             {
-                return ((CacheEntry)e).GetValue((string)o);
+                return ((CacheEntry)section).GetValue((string)key);
             }
 
             // A missing entry (null) throws, like any text other than "True" or "False".
-            internal static bool ToBoolean(object e)
+            internal static bool ToBoolean(object text)
             {
-                return bool.Parse((string)e);
+                return bool.Parse((string)text);
             }
 
-            internal static int ToInt32(object e)
+            internal static int ToInt32(object text)
             {
-                return int.Parse((string)e);
+                return int.Parse((string)text);
             }
 
-            internal static Color ToColor(object e)
+            internal static Color ToColor(object text)
             {
-                return ApiForwarders.FromHexString((string)e);
+                return ApiForwarders.FromHexString((string)text);
             }
 
-            internal static void ConfigureParameters(object e, object o, object value, object comment)
+            internal static void AddKey(object section, object key, object value, object comment)
             {
-                ((CacheEntry)e).AddKey((string)o, (string)value, (string)comment);
+                ((CacheEntry)section).AddKey((string)key, (string)value, (string)comment);
             }
 
             // Writes the state as text; the writer and its stream are closed afterwards.
-            internal static void WriteProtectedStream(object e, StreamWriter o)
+            internal static void WriteState(object state, StreamWriter writer)
             {
-                ((EncryptionState)e).Save(o);
+                ((EncryptionState)state).Save(writer);
             }
 
-            internal static void ApplyVisitor(object e, object o)
+            internal static void AddSection(object sections, object section)
             {
-                ((EntryCollection)e).AddEntry((CacheEntry)o);
+                ((EntryCollection)sections).AddEntry((CacheEntry)section);
             }
 
             // A base path without its trailing backslashes, so one backslash joins it to a name.
-            internal static string PreparePath(object e)
+            internal static string PreparePath(object path)
             {
-                return ((string)e).TrimEnd('\\');
+                return ((string)path).TrimEnd('\\');
             }
 
-            internal static string TrimText(object e)
+            internal static string TrimText(object text)
             {
-                return ((string)e).Trim();
+                return ((string)text).Trim();
             }
 
             // Writes the state as text to the file, replacing what it held.
-            internal static void WriteToFile(object e, object o)
+            internal static void WriteToFile(object state, object path)
             {
-                WriteProtectedStream(e, new StreamWriter((string)o, false));
+                WriteState(state, new StreamWriter((string)path, false));
             }
 
-            internal static byte[] ExportKeyHolder(object e)
+            internal static byte[] GetKeyBytes(object builder)
             {
-                return ((ChecksumBuilder)e).ExportKey();
+                return ((ChecksumBuilder)builder).ExportKey();
             }
 
-            internal static void StoreKey(object e, object o)
+            internal static void StoreKey(object builder, object text)
             {
-                ((ChecksumBuilder)e).Update((string)o);
+                ((ChecksumBuilder)builder).Update((string)text);
             }
 
-            internal static object GetKeyAlgorithm(object e)
+            internal static object GetKeyAlgorithm(object builder)
             {
-                return ((ChecksumBuilder)e).KeyAlgorithm;
+                return ((ChecksumBuilder)builder).KeyAlgorithm;
             }
 
-            internal static void ClearKeyAlgorithm(object e)
+            internal static void ClearKeyAlgorithm(object algorithm)
             {
-                ((HashAlgorithm)e).Clear();
+                ((HashAlgorithm)algorithm).Clear();
             }
         }
     }

@@ -16,66 +16,66 @@ namespace App.Security
                 // The record is rebuilt from current field values on every call, so two calls can
                 // give different bytes even when nothing else has changed.
                 EncryptionState result = new EncryptionState();
-                CacheEntry writer = new CacheEntry((string)LookupString(12018));
+                CacheEntry section = new CacheEntry((string)LookupString(12018));
 
                 String keyText = "";
-                // ExportKeyHolder is called again on every pass, for both the length and the byte.
+                // GetKeyBytes is called again on every pass, for both the length and the byte.
                 // Each byte is formatted with the same format string and joined with no separator,
                 // so the text can only be split back into bytes if that format gives a fixed width
                 // per byte.
-                for (Int32 i = 0; i < ExportKeyHolder(KeyStore).Length; i++)
+                for (Int32 i = 0; i < GetKeyBytes(KeyStore).Length; i++)
                 {
-                    keyText += ExportKeyHolder(KeyStore)[i].ToString(ResourceLookup.ResourceTable.PccHb0Wiv(1632));
+                    keyText += GetKeyBytes(KeyStore)[i].ToString(ResourceLookup.ResourceTable.PccHb0Wiv(1632));
                 }
-                ConfigureParameters(writer, LookupString(8842), keyText, "");
+                AddKey(section, LookupString(8842), keyText, "");
 
-                ConfigureParameters(writer, LookupString(10016), SAYZA6bSnS.ToString(), "");
+                AddKey(section, LookupString(10016), SAYZA6bSnS.ToString(), "");
 
                 // Year, month and day are formatted separately and joined in that order. Readers
                 // must split the text in the same order and at the same widths.
-                ConfigureParameters(writer, LookupString(10058), ConcatThreeStrings(
+                AddKey(section, LookupString(10058), ConcatThreeStrings(
                     ExpiryDate.Year.ToString((string)LookupString(1640)),
                     ExpiryDate.Month.ToString((string)LookupString(1648)),
                     ExpiryDate.Day.ToString((string)LookupString(1648))), "");
 
-                writer.AddKey((string)LookupString(11070), IsCollapsed.ToString(), "");
+                section.AddKey((string)LookupString(11070), IsCollapsed.ToString(), "");
 
-                ConfigureParameters(writer, ResourceLookup.ResourceTable.PccHb0Wiv(9860), IsEnabled.ToString(), "");
+                AddKey(section, ResourceLookup.ResourceTable.PccHb0Wiv(9860), IsEnabled.ToString(), "");
 
-                ConfigureParameters(writer, LookupString(9898), IsPerpetual.ToString(), "");
+                AddKey(section, LookupString(9898), IsPerpetual.ToString(), "");
 
-                ConfigureParameters(writer, LookupString(9936), IsPaused.ToString(), "");
+                AddKey(section, LookupString(9936), IsPaused.ToString(), "");
 
-                ConfigureParameters(writer, LookupString(9978), IsStarted.ToString(), "");
+                AddKey(section, LookupString(9978), IsStarted.ToString(), "");
 
-                ConfigureParameters(writer, LookupString(11120), IsMultiUser.ToString(), "");
+                AddKey(section, LookupString(11120), IsMultiUser.ToString(), "");
 
-                ConfigureParameters(writer, LookupString(11174), Kind.ToString(), "");
+                AddKey(section, LookupString(11174), Kind.ToString(), "");
 
-                ConfigureParameters(writer, LookupString(11224), Version.ToString(), "");
+                AddKey(section, LookupString(11224), Version.ToString(), "");
 
-                ConfigureParameters(writer, LookupString(10856), IsOffline.ToString(), "");
+                AddKey(section, LookupString(10856), IsOffline.ToString(), "");
 
                 // ExtraData is replaced with a fresh value before it is written. Every build
                 // therefore stores a new value, and this step has to run before the line that
                 // serializes it.
                 ExtraData = new ChecksumBuilder().CreateRandomBytes();
 
-                ConfigureParameters(writer, LookupString(12054), ToBase64Text(this.ExtraData), "");
+                AddKey(section, LookupString(12054), ToBase64Text(this.ExtraData), "");
 
-                ConfigureParameters(writer, LookupString(10918), HasExtraData.ToString(), "");
+                AddKey(section, LookupString(10918), HasExtraData.ToString(), "");
 
-                ConfigureParameters(writer, LookupString(10990), IsGrouped.ToString(), "");
+                AddKey(section, LookupString(10990), IsGrouped.ToString(), "");
 
-                ConfigureParameters(writer, LookupString(10546), Columns.ToString(), "");
-                writer.AddKey((string)LookupString(10594), GraceDays.ToString(), "");
+                AddKey(section, LookupString(10546), Columns.ToString(), "");
+                section.AddKey((string)LookupString(10594), GraceDays.ToString(), "");
 
                 // The blob is serialized into memory and converted to bytes before the writer and
                 // stream are closed. The bytes are then stored as formatted text in the same way
                 // as the key.
                 MemoryStream blobStream = new MemoryStream();
                 StreamWriter blobWriter = new StreamWriter(blobStream);
-                WriteProtectedStream(Blob, blobWriter);
+                WriteState(Blob, blobWriter);
                 byte[] blobBytes = ToByteArray(blobStream);
 
                 String blobText = "";
@@ -87,9 +87,9 @@ namespace App.Security
                 CloseWriter(blobWriter);
                 CloseStream(blobStream);
 
-                ConfigureParameters(writer, LookupString(12102), blobText, "");
+                AddKey(section, LookupString(12102), blobText, "");
 
-                ConfigureParameters(writer, LookupString(11974), OwnerName, "");
+                AddKey(section, LookupString(11974), OwnerName, "");
 
                 // Dump DataBlocks
                 String dataBlocks = "";
@@ -111,9 +111,9 @@ namespace App.Security
                 // been added.
                 dataBlocks = ReplaceText(dataBlocks, ResourceLookup.ResourceTable.PccHb0Wiv(9044), LookupString(9050));
 
-                ConfigureParameters(writer, LookupString(9056), dataBlocks, "");
+                AddKey(section, LookupString(9056), dataBlocks, "");
 
-                GetProtectedValue(result).AddEntry(writer);
+                GetProtectedValue(result).AddEntry(section);
 
                 return result;
             }
@@ -123,75 +123,75 @@ namespace App.Security
             {
                 // The three exports differ only in the two BuildReport flags and in how the state
                 // is written and encrypted.
-                EncryptionState e = BuildReport(false, false);
-                MemoryStream o = new MemoryStream();
-                StreamWriter writer = new StreamWriter(o);
-                e.Save(writer);
+                EncryptionState report = BuildReport(false, false);
+                MemoryStream stream = new MemoryStream();
+                StreamWriter writer = new StreamWriter(stream);
+                report.Save(writer);
 
-                return EncryptWith(new CacheStore(), o, true);
+                return EncryptWith(new CacheStore(), stream, true);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public byte[] ExportBytes()
             {
-                EncryptionState e = BuildReport(true, false);
-                MemoryStream o = new MemoryStream();
-                StreamWriter writer = new StreamWriter(o);
-                e.Save(writer);
+                EncryptionState report = BuildReport(true, false);
+                MemoryStream stream = new MemoryStream();
+                StreamWriter writer = new StreamWriter(stream);
+                report.Save(writer);
 
-                return new CacheStore().EncryptStream(o, true);
+                return new CacheStore().EncryptStream(stream, true);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public byte[] ExportDetailedBytes()
             {
-                MemoryStream o;
+                MemoryStream stream;
                 StreamWriter writer;
-                EncryptionState e = BuildReport(false, true);
+                EncryptionState report = BuildReport(false, true);
 
-                o = new MemoryStream();
-                writer = new StreamWriter(o);
-                WriteProtectedStream(e, writer);
+                stream = new MemoryStream();
+                writer = new StreamWriter(stream);
+                WriteState(report, writer);
 
-                return EncryptWith(new CacheStore(), o, true);
+                return EncryptWith(new CacheStore(), stream, true);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public byte[] BuildAndExport()
             {
-                EncryptionState e = BuildNode();
+                EncryptionState node = BuildNode();
 
-                MemoryStream o = new MemoryStream();
-                StreamWriter writer = new StreamWriter(o);
-                WriteProtectedStream(e, writer);
+                MemoryStream stream = new MemoryStream();
+                StreamWriter writer = new StreamWriter(stream);
+                WriteState(node, writer);
 
-                return EncryptWith(new CacheStore(), o, true);
+                return EncryptWith(new CacheStore(), stream, true);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public static byte[] ExportNode(EncryptionState e)
+            public static byte[] ExportNode(EncryptionState state)
             {
-                MemoryStream o = new MemoryStream();
-                StreamWriter writer = new StreamWriter(o);
-                WriteProtectedStream(e, writer);
+                MemoryStream stream = new MemoryStream();
+                StreamWriter writer = new StreamWriter(stream);
+                WriteState(state, writer);
 
-                return new CacheStore().EncryptStream(o, true);
+                return new CacheStore().EncryptStream(stream, true);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void SaveToFile(string e)
+            public void SaveToFile(string path)
             {
                 // The inner record is encrypted first. It is then wrapped together with the
                 // checksum and encrypted again, so the file holds two layers.
-                byte[] fp = BuildAndExport();
+                byte[] data = BuildAndExport();
 
-                fp = WrapPayload(fp);
+                data = WrapPayload(data);
 
                 // FileMode.Create truncates any existing file. The stream is not closed if the
                 // write throws.
-                FileStream fw = new FileStream(e, FileMode.Create, FileAccess.ReadWrite);
-                WriteBytes(fw, fp, 0, fp.Length);
-                CloseStream(fw);
+                FileStream file = new FileStream(path, FileMode.Create, FileAccess.ReadWrite);
+                WriteBytes(file, data, 0, data.Length);
+                CloseStream(file);
             }
 
             /// <summary>
@@ -199,95 +199,95 @@ namespace App.Security
             /// passes false, while the inner one passes true.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public byte[] WrapPayload(byte[] e)
+            public byte[] WrapPayload(byte[] payload)
             {
                 EncryptionState fingerprint = new EncryptionState();
-                CacheEntry writer = new CacheEntry((string)LookupString(12142));
-                writer.AddKey(ResourceLookup.ResourceTable.PccHb0Wiv(12190), System.Convert.ToBase64String(e), "");
-                writer.AddKey((string)LookupString(12220), ToBase64Text(this.Checksum), "");
-                ApplyVisitor(fingerprint.GetSections(), writer);
+                CacheEntry section = new CacheEntry((string)LookupString(12142));
+                section.AddKey(ResourceLookup.ResourceTable.PccHb0Wiv(12190), System.Convert.ToBase64String(payload), "");
+                section.AddKey((string)LookupString(12220), ToBase64Text(this.Checksum), "");
+                AddSection(fingerprint.GetSections(), section);
 
-                MemoryStream sw = new MemoryStream();
-                StreamWriter m = new StreamWriter(sw);
-                WriteProtectedStream(fingerprint, m);
+                MemoryStream stream = new MemoryStream();
+                StreamWriter writer = new StreamWriter(stream);
+                WriteState(fingerprint, writer);
 
-                return new CacheStore().EncryptStream(sw, false);
+                return new CacheStore().EncryptStream(stream, false);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void SaveCompressedToFile(string e)
+            public void SaveCompressedToFile(string path)
             {
                 // Unlike SaveToFile, this writes the report bytes directly, without the checksum
                 // wrapper.
-                byte[] fp = ToCompressedBytes();
+                byte[] data = ToCompressedBytes();
 
-                FileStream fw = new FileStream(e, FileMode.Create, FileAccess.ReadWrite);
-                WriteBytes(fw, fp, 0, fp.Length);
-                CloseStream(fw);
+                FileStream file = new FileStream(path, FileMode.Create, FileAccess.ReadWrite);
+                WriteBytes(file, data, 0, data.Length);
+                CloseStream(file);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public String GetRelativePath(String e, String o)
+            public String GetRelativePath(String basePath, String path)
             {
                 String result;
                 try
                 {
                     // Both paths are normalized and given the same suffix before the
-                    // case-normalized containment test. Marker text is stripped from o only for
+                    // case-normalized containment test. Marker text is stripped from path only for
                     // this test.
-                    if (String.Concat(NormalizeCase(PreparePath(ReplaceText(o, LookupString(12258), "").Replace((string)LookupString(12264), ""))), (String)LookupString(12270)).IndexOf(NormalizeCase(ConcatStrings(PreparePath(e), ResourceLookup.ResourceTable.PccHb0Wiv(12270)))) >= 0)
+                    if (String.Concat(NormalizeCase(PreparePath(ReplaceText(path, LookupString(12258), "").Replace((string)LookupString(12264), ""))), (String)LookupString(12270)).IndexOf(NormalizeCase(ConcatStrings(PreparePath(basePath), ResourceLookup.ResourceTable.PccHb0Wiv(12270)))) >= 0)
                     {
                         // The cut uses the length of the prepared base path and drops any leading
                         // backslashes. For example, a base of "C:\p" and a path of "C:\p\a.txt"
                         // give "a.txt".
-                        result = TrimStartChars(SubstringFrom(o, PreparePath(e).Length), new Char[]
+                        result = TrimStartChars(SubstringFrom(path, PreparePath(basePath).Length), new Char[]
                         {
                             '\\'
                         });
                     }
                     else
                     {
-                        result = o;
+                        result = path;
                     }
                 }
                 catch
                 {
-                    result = o;
+                    result = path;
                 }
                 return result;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public string ResolveFilePath(string e, string o)
+            public string ResolveFilePath(string basePath, string path)
             {
                 string result;
                 try
                 {
                     // Values starting with '<' are returned untouched and are never joined to the
                     // base path.
-                    if (o != null && GetLength(o) > 0 && CharAt(o, 0) == '<')
+                    if (path != null && GetLength(path) > 0 && CharAt(path, 0) == '<')
                     {
-                        result = o;
+                        result = path;
                     }
                     else
                     {
                         // Marker text is removed only to test whether the path is rooted. The
-                        // value returned is the original o.
-                        if (System.IO.Path.IsPathRooted(ReplaceText(ReplaceText(o, LookupString(12258), ""), ResourceLookup.ResourceTable.PccHb0Wiv(12264), "")))
+                        // value returned is the original path.
+                        if (System.IO.Path.IsPathRooted(ReplaceText(ReplaceText(path, LookupString(12258), ""), ResourceLookup.ResourceTable.PccHb0Wiv(12264), "")))
                         {
-                            result = o;
+                            result = path;
                         }
                         else
                         {
                             // A relative path is joined to the prepared base path with one
                             // backslash. For example, "C:\p" and "a.txt" give "C:\p\a.txt".
-                            result = ConcatObjects(PreparePath(e), '\\', o);
+                            result = ConcatObjects(PreparePath(basePath), '\\', path);
                         }
                     }
                 }
                 catch
                 {
-                    result = o;
+                    result = path;
                 }
                 return result;
             }
