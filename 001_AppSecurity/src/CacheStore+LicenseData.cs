@@ -265,7 +265,7 @@ namespace App.Security
                 {
                     // Values starting with '<' are returned untouched and are never joined to the
                     // base path.
-                    if (path != null && GetLength(path) > 0 && CharAt(path, 0) == '<')
+                    if (path != null && GetStringLength(path) > 0 && GetCharAt(path, 0) == '<')
                     {
                         result = path;
                     }
@@ -281,7 +281,7 @@ namespace App.Security
                         {
                             // A relative path is joined to the prepared base path with one
                             // backslash. For example, "C:\p" and "a.txt" give "C:\p\a.txt".
-                            result = ConcatObjects(PreparePath(basePath), '\\', path);
+                            result = ConcatThree(PreparePath(basePath), '\\', path);
                         }
                     }
                 }

@@ -19,8 +19,6 @@ namespace App.Security
 
 		internal static string ConcatThreeStrings(string first, string second, string third) => string.Concat(first, second, third);
 
-		internal static string ConcatObjects(object first, object second, object third) => string.Concat(first, second, third);
-
 		internal static string ConcatFour(object first, object second, object third, object fourth) => string.Concat(first, second, third, fourth);
 
 		internal static string ConcatArray(object[] parts) => string.Concat(parts);
@@ -37,11 +35,7 @@ namespace App.Security
 
 		internal static string TrimStartChars(object text, char[] chars) => ((string)text).TrimStart(chars);
 
-		internal static char CharAt(string text, int index) => text[index];
-
 		internal static char GetCharAt(string text, int index) => text[index];
-
-		internal static int GetLength(string text) => text.Length;
 
 		internal static int GetStringLength(string text) => text.Length;
 

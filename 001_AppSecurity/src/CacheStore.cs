@@ -163,15 +163,12 @@ namespace App.Security
 			int errorCode = 0;
 			try
 			{
-				var ivBytes = iv;
-				var keyBytes = key;
 				var algorithm = GetProviderInstance();
 				algorithm.Mode = CipherMode.CBC;
-				var encryptor = CreateEncryptor(algorithm, keyBytes, ivBytes);
+				var encryptor = CreateEncryptor(algorithm, key, iv);
 				var output = new MemoryStream() ;
 				var cryptoStream = new CryptoStream( output, encryptor, CryptoStreamMode.Write);
-				var input = data;
-				cryptoStream.Write(input, 0, input.Length);
+				cryptoStream.Write(data, 0, data.Length);
 				cryptoStream.FlushFinalBlock();
 				var result = ToByteArray(output);
 				CloseStream(output);
@@ -216,8 +213,7 @@ namespace App.Security
 				var encryptor = algorithm.CreateEncryptor (keyBytes, ivBytes);
 				var output = new MemoryStream ();
 				var cryptoStream = new CryptoStream (output, encryptor, CryptoStreamMode.Write);
-				var input = data;
-				WriteBytes(cryptoStream, input, 0, input.Length );
+				WriteBytes(cryptoStream, data, 0, data.Length );
 				cryptoStream.FlushFinalBlock ();
 				var result = ToByteArray(output);
 				CloseStream (output);
@@ -245,7 +241,6 @@ namespace App.Security
 				{
 					iv = decryptIv;
 				}
-				byte[] keyBytes = key;
 				byte[] ivBytes = new byte[iv.Length];
 				for (int i = 0; GetStringLength(iv) > i; i++)
 				{
@@ -253,7 +248,7 @@ namespace App.Security
 				}
 				var algorithm = GetProviderInstance ();
 				algorithm.Mode = CipherMode.CBC ;
-				var encryptor = CreateEncryptor (algorithm, keyBytes, ivBytes);
+				var encryptor = CreateEncryptor (algorithm, key, ivBytes);
 				var output = new MemoryStream () ;
 				var cryptoStream = new CryptoStream (output, encryptor, CryptoStreamMode.Write);
 				var input = source.ToArray();
