@@ -95,14 +95,12 @@ namespace App.Security
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       public bool TryReadItem()
       {
-        bool result = false;
         if (readStatus == ReadStatus.EndOfFile || readStatus == ReadStatus.Closed)
         {
-          return result;
+          return false;
         }
         readStatus = ReadStatus.Interactive;
-        result = ReadItem();
-        return result;
+        return ReadItem();
       }
 
       /// <summary>
